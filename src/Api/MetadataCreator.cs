@@ -1,0 +1,165 @@
+using Newtonsoft.Json;
+using OutlookAddIn1.Attachment;
+using OutlookAddIn1.Mail;
+using OutlookAddIn1.Recipient;
+using OutlookAddIn1.Utilities;
+using System;
+using System.Collections.Generic;
+
+namespace OutlookAddIn1.Api
+{
+    public class MetadataCreator
+    {
+
+        private CaldeDorMailItem fMailItem;
+        private readonly string transferId;
+        private readonly List<UploadFile> files;
+        private readonly int fileCount;
+        private List<TransferRecipient> transferReceiverRecipients;
+        private List<TransferRecipient> transferCcRecipients;
+        private List<TransferRecipient> transferBccRecipients;
+        private readonly string mailHtml;
+        private readonly string conversationId;
+
+        public static System.Windows.Threading.Dispatcher currentDisPatcher = CaldeDor.currentDisPatcher;
+
+        public MetadataCreator(CaldeDorMailItem fMailItem, string transferId, string conversationId, List<UploadFile> files, List<TransferRecipient> transferRecipients, string html)
+        {
+            this.fMailItem = fMailItem;
+            this.transferId = transferId;
+            this.files = files;
+            fileCount = files.Count;
+
+            if (html != null)
+            {
+                this.mailHtml = html;
+            }
+            transferReceiverRecipients = new List<TransferRecipient>();
+            transferCcRecipients = new List<TransferRecipient>();
+            transferBccRecipients = new List<TransferRecipient>();
+            this.conversationId = conversationId;
+
+            foreach (TransferRecipient recipient in transferRecipients)
+            {
+                if (recipient.IsReceiver)
+                {
+                    transferReceiverRecipients.Add(recipient);
+                }
+                else if (recipient.IsCc)
+                {
+                    transferCcRecipients.Add(recipient);
+                }
+                else if (recipient.IsBcc)
+                {
+                    transferBccRecipients.Add(recipient);
+                }
+            }
+
+            EventLogger.LogDebug($"Constructed MetadataCreator.", "");
+        }
+
+        public Dictionary<string, string> CreateEncryptedMetadata()
+        {
+            EventLogger.LogDebug($"Creating Encrypted Metadata.", "");
+            Dictionary<string, string> metadata = new Dictionary<string, string>();
+            string version = new VersionNumberProvider().GetVersionNumber();
+
+            try
+            {
+                var senderMobileNumber = fMailItem.RightPanel;
+                fMailItem.RightPanel.GenerateLinkButtonPressed();
+                string fromName = MailUtil.GetSenderName(fMailItem.MailItem);
+                metadata.Add("fromName", fromName);
+
+                string sender;
+                metadata.Add("verificationMethod1", fMailItem.DownloadSettings.VerificationMethod);
+                metadata.Add("verificationMethod2", fMailItem.DownloadSettings.VerificationMethod2);
+                metadata.Add("createLink", fMailItem.RightPanel.GenerateLinkButtonPressed().ToString());
+                bool pass = fMailItem.DownloadSettings.VerificationMethod.Equals("SMS")
+                    || fMailItem.DownloadSettings.VerificationMethod2.Equals("SMS");
+                if (pass)
+                {
+
+                    currentDisPatcher.BeginInvoke(new Action(() =>
+                    {
+                        
+                        sender = Sender.Sender.Instance.GetEmailAddres() + "|" + senderMobileNumber.SenderMobileNumber();
+                        metadata.Add("from", sender);
+                    }), System.Windows.Threading.DispatcherPriority.Loaded);
+                }
+                
+                else
+                {
+                    sender = Sender.Sender.Instance.GetEmailAddres();
+                    metadata.Add("from", sender);
+                }
+                
+
+                // Make sure subject and message are empty when make link
+                if (fMailItem.RightPanel.GenerateLinkButtonPressed() 
+                    || CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled
+                    || fMailItem.RightPanel.IsSendFilesOnly())
+                {
+                    metadata.Add("subject", "");
+                    metadata.Add("comment", "");
+                }
+                else
+                {
+                    metadata.Add("subject", fMailItem.MailItem.Subject);
+                    metadata.Add("comment", mailHtml);
+                }
+
+                metadata.Add("useEncryption", "true");
+
+                for (int i = 0; i < transferReceiverRecipients.Count; i++)
+                {
+                    metadata.Add("rec" + i, transferReceiverRecipients[i].GetApiString(pass));
+                    metadata.Add("nameRec" + i, transferReceiverRecipients[i].Name);
+                }
+                for (int i = 0; i < transferCcRecipients.Count; i++)
+                {
+                    metadata.Add("cc" + i, transferCcRecipients[i].GetApiString(pass));
+                    metadata.Add("nameCc" + i, transferCcRecipients[i].Name);
+                }
+                for (int i = 0; i < transferBccRecipients.Count; i++)
+                {
+                    metadata.Add("bcc" + i, transferBccRecipients[i].GetApiString(pass));
+                    metadata.Add("nameBcc" + i, transferBccRecipients[i].Name);
+                }
+
+                metadata.Add("ids", transferId);
+                metadata.Add("password", fMailItem.DownloadSettings.Password);
+                metadata.Add("dontNotify", "true");
+                metadata.Add("storeDays_value", fMailItem.DownloadSettings.NumberOfDaysToStore);
+                metadata.Add("downloadLoadable_value", fMailItem.DownloadSettings.NumberOfTimesToDownload);
+                metadata.Add("APIKey", Config.Instance.APIKey);
+                string deviceApiKey = UserRegistration.UserRegistrationController.GetUserEmailApiKey(Sender.Sender.Instance.GetEmailAddres());
+                if (!string.IsNullOrEmpty(deviceApiKey))
+                {
+                    metadata.Add("deviceApiKey", deviceApiKey);
+                }
+                metadata.Add("nrOfFilesInTransfer", fileCount.ToString());
+                metadata.Add("version", version);
+                metadata.Add("conversationId", conversationId);
+                metadata.Add("userAgent", "outlookAddIn");
+
+                if (Config.Instance.Language != null)
+                {
+                    metadata.Add("lang", Config.Instance.Language);
+                }
+
+                if (fileCount > 0)
+                {
+                    string fileMetalataJson = JsonConvert.SerializeObject(files.ConvertAll(file => new FileMetadata(file.Filename, file.Size)));
+                    metadata.Add("fileMetadata", fileMetalataJson);
+                }
+            }
+            catch (Exception e)
+            {
+                EventLogger.LogError($"Failed to create encrypted metadata: {e.Message}\n{e.StackTrace}\n{e.InnerException}", this.transferId);
+            }
+            EventLogger.LogDebug($"Constructed Encrypted Metadata.", "");
+            return metadata;
+        }
+    }
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using Microsoft.Office.Interop.Outlook;
+using Newtonsoft.Json;
+using OutlookAddIn1.ApplicationManagement;
+using OutlookAddIn1.Attachment;
+using OutlookAddIn1.Authentication;
+using OutlookAddIn1.Configuration;
+using OutlookAddIn1.Dialogs;
+using OutlookAddIn1.Endpoint;
+using OutlookAddIn1.Exceptions;
+using OutlookAddIn1.Http;
+using OutlookAddIn1.ImagerCore;
+using OutlookAddIn1.Language;
+using OutlookAddIn1.Mail;
+using OutlookAddIn1.Outlook.Account;
+using OutlookAddIn1.Outlook.Manager;
+using OutlookAddIn1.Progress;
+using OutlookAddIn1.Properties;
+using OutlookAddIn1.Recipient;
+using OutlookAddIn1.Restore;
+using OutlookAddIn1.Smime;
+using OutlookAddIn1.Sys;
+using OutlookAddIn1.Tracking;
+using OutlookAddIn1.Utilities;
+using Attachment = Microsoft.Office.Interop.Outlook.Attachment;
+using Exception = System.Exception;
+using File = System.IO.File;
+using Thread = System.Threading.Thread;
+
+namespace OutlookAddIn1.Mail;
+
+public partial class EmailActions
+{
+    public static bool CheckMailAttachments(CaldeDorMailItem fMailItem)
+    {
+        var attachments_0kb = AttachmentsContain0kbFile(fMailItem);
+        if (attachments_0kb.Count > 0)
+        {
+            EventLogger.LogCollection($"{attachments_0kb.Count} invalid attachment(s) added.", attachments_0kb);
+            var message = "";
+            if (attachments_0kb.Count > 1) message = Text.multiple0KbFiles;
+            else message = Text.single0KbFile;
+
+            WPFDialogManager.SetDialog(
+                Text.invalidAttachment,
+                "M11,15H13V17H11V15M11,7H13V13H11V7M12,2C6.47,2 2,6.5 2,12A10,10 0 0,0 12,22A10,10 0 0,0 22,12A10,10 0 0,0 12,2M12,20A8,8 0 0,1 4,12A8,8 0 0,1 12,4A8,8 0 0,1 20,12A8,8 0 0,1 12,20Z",
+                message,
+                new VersionNumberProvider().GetVersion(),
+                Visibility.Collapsed,
+                Text.ok,
+                Constants.RED,
+                "",
+                Visibility.Collapsed);
+
+            fMailItem.BusySending = false;
+            return true;
+        }
+
+        if (!fMailItem.mailItem.BodyFormat.Equals(OlBodyFormat.olFormatHTML))
+        {
+            WPFDialogManager.SetDialog(
+                Text.error,
+                "M11,15H13V17H11V15M11,7H13V13H11V7M12,2C6.47,2 2,6.5 2,12A10,10 0 0,0 12,22A10,10 0 0,0 22,12A10,10 0 0,0 12,2M12,20A8,8 0 0,1 4,12A8,8 0 0,1 12,4A8,8 0 0,1 20,12A8,8 0 0,1 12,20Z",
+                Text.RichTextBodyFormat,
+                new VersionNumberProvider().GetVersion(),
+                Visibility.Collapsed,
+                Text.ok,
+                Constants.RED,
+                "",
+                Visibility.Collapsed);
+
+            fMailItem.BusySending = false;
+            return true;
+        }
+
+        return false;
+    }
+
+    private static ISet<string> AttachmentsContain0kbFile(CaldeDorMailItem fMailItem)
+    {
+        EventLogger.LogInfo($"MailItem contains {fMailItem.MailItem.Attachments.Count.ToString()} attachments.");
+
+        var ribbonFileNames = fMailItem.AttachmentManager.RibbonFileNames;
+
+        EventLogger.LogInfo($"MailItem contains {ribbonFileNames.Count.ToString()} ribbon attachments.");
+
+        return AttachmentUtil.GetEmptyAttachmentSet(fMailItem.MailItem, ribbonFileNames);
+    }
+    
+    public static void ProcessGenerateLink(CaldeDorMailItem fMailItem, List<TransferRecipient> recipients)
+    {
+        var encrypted = false;
+        ProcessMessage(fMailItem, recipients, null, ref encrypted);
+    }
+
+    private static void SentItems_ItemAdd(object Item)
+    {
+        var mailItem = Item as MailItem;
+        
+        if (mailItem == null || !CaldeDor.RestoreSentMailSettings.RestoreOriginalMail && !Config.Instance.RestoreOriginalMail) return; // The outlook item is not an mail item, or not set to restore
+
+        if (mailItem.HTMLBody.Contains(MailRestoreManager.IDENTIFIER))
+        {
+            try
+            {
+                var restoreId = mailItem.HTMLBody.Substring(mailItem.HTMLBody.IndexOf(MailRestoreManager.IDENTIFIER) + MailRestoreManager.IDENTIFIER.Length, 25); //Max length of restore ID is 25
+
+                MailRestoreManager.Restore(mailItem, restoreId);
+
+                FileUtilities.CleanUpRestoreDirectory();
+            }
+            catch (Exception e)
+            {
+                EventLogger.LogError(
+                    $"Failed to add items: {e.Message}\n{e.StackTrace}\n");
+            }
+        }
+        else
+        {
+            EventLogger.LogInfo("No restore ID found in message in sent items");
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using OutlookAddIn1.MailActions;
+using OutlookAddIn1.Utilities;
+using System;
+using System.IO;
+
+namespace OutlookAddIn1
+{
+    #pragma warning disable IDE1006 // Naming Styles
+    #pragma warning disable CA1057 // String URI overloads call System.Uri constructors
+    #pragma warning disable CA1056 // Change type of parameter url from string to System.Uri
+    #pragma warning disable CA1055 // URI-like return values should not be strings
+    #pragma warning disable CA1716 // Identifiers should not match keywords
+    #pragma warning disable CA1508 // Avoid dead conditional code
+    #pragma warning disable CA1031 // Do not catch general exception types
+    #pragma warning disable S1104 // Prefix non-constant static fields with "s_" and use PascalCase for the rest.
+    #pragma warning disable S101 // Types should be named in PascalCase
+    #pragma warning disable S3358 // Ternary operators should not be nested
+    #pragma warning disable CS1591
+
+    internal class MailActionQualifier
+    {
+
+        public static void AddMailActions(OutlookAddIn1.Mail.CaldeDorMailItem fMailItem)
+        {
+            MailActionManager mailActionManager = fMailItem.MailActionManager;
+
+            if (MailHasInvite(fMailItem.MailItem.HTMLBody, fMailItem.InviteId))
+            {
+                mailActionManager.AddMailAction(MailAction.INVITE);
+            }
+
+            if (MailShouldBeSentWithCaldeDor(fMailItem) || fMailItem.SendEncrypted)
+            {
+                mailActionManager.AddMailAction(MailAction.ENCRYPT);
+            }
+
+            EventLogger.LogCollection("The following mail action are related to this mail item: ", mailActionManager.MailActions);
+        }
+
+
+        private static bool MailHasInvite(string content, string inviteId)
+        {
+            if (inviteId != null && inviteId.Length > 10 && content.Contains(inviteId))
+            {
+                EventLogger.LogDebug("Determine if MailItem has Invite: "+true.ToString(), ""); 
+                return true;
+            }
+
+            EventLogger.LogDebug("Determine if MailItem has Invite: " + false.ToString(), "");
+            return false;
+        }
+
+        public static bool MailShouldBeSentWithCaldeDor(Mail.CaldeDorMailItem fMailItem)
+        {
+            return MailHasCaldeDorAttachments(fMailItem) || Config.Instance.ForceUseCaldeDorForMessageAndAttachments || Restore.MailRestoreManager.IsRestoredEncryptedMailItem(fMailItem.MailItem);
+        }
+
+        private static bool MailHasCaldeDorAttachments(Mail.CaldeDorMailItem fMailItem)
+        {
+            EventLogger.LogInfo("Determine if MailItem needs SEND_ATTACHMENTS", "");
+            if (!HasValidAttachments(fMailItem))
+            {
+                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + false.ToString(), "");
+                return false;
+            }
+
+            if (CompanyWantsToSendWithCaldeDor(fMailItem) || Restore.MailRestoreManager.IsRestoredAttachmentMailItem(fMailItem.MailItem.HTMLBody) || 
+                Config.Instance.ForceUseCaldeDorForAttachments || Config.Instance.ForceUseCaldeDorForMessageAndAttachments)
+            {
+                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + true.ToString(), "");
+                return true;
+            }
+
+            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + false.ToString(), "");
+            return false;
+        }
+
+        public static bool HasValidAttachments(Mail.CaldeDorMailItem fMailItem)
+        {
+            bool moreThanOneAttachment = fMailItem.MailItem.Attachments.Count > 0;
+            bool attachmentsNotInDefaulSkipList = !AllAttachmentsInSkipList(fMailItem.MailItem);
+
+            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments. MoreThanOneAttachment is: " + moreThanOneAttachment.ToString() + " and " +
+                " attachmentsNotInDefaulSkipList is: " + attachmentsNotInDefaulSkipList.ToString(), "");
+            return moreThanOneAttachment & attachmentsNotInDefaulSkipList;
+        }
+
+        private static bool AllAttachmentsInSkipList(Microsoft.Office.Interop.Outlook.MailItem mailItem)
+        {
+            int skipCount = 0;
+            foreach (Microsoft.Office.Interop.Outlook.Attachment att in mailItem.Attachments)
+            {
+                if (MailUtil.IsInDefaultSkipList(mailItem.HTMLBody, att))
+                {
+                    ++skipCount;
+                }
+            }
+            return mailItem.Attachments.Count == skipCount;
+        }
+
+        private static bool CompanyWantsToSendWithCaldeDor(Mail.CaldeDorMailItem fMailItem)
+        {
+            if (fMailItem.AttachmentManager.TotalSizeRibbonAttachments > 0) return true;
+
+            if (UseCaldeDorForInternalDomains() || MailValidator.Instance.HasExternalRecipients(fMailItem.MailItem.Recipients))
+            {
+                if (AttachmentSizeTresholdReached(fMailItem))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        private static bool UseCaldeDorForInternalDomains()
+        {
+            return CaldeDor.PluginSettingsV2.SendToLocalDomains;
+        }
+
+
+        private static bool AttachmentSizeTresholdReached(Mail.CaldeDorMailItem fMailItem)
+        {
+            long threshold = CaldeDor.PluginSettingsV2.AttachmentSizeThreshold * 1024 * 1024;
+            long fileSize = fMailItem.AttachmentManager.TotalSizeRibbonAttachments;
+            if (fileSize > threshold)
+            {
+                return true;
+            }
+
+            foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in fMailItem.MailItem.Attachments)
+            {
+                long size = 0;
+
+                if (attachment.Size != 0)
+                {
+                    size = attachment.Size;
+                }
+                else
+                {
+                    try
+                    {
+                        string tempPath = Restore.FileLocations.FC_TEMP_FOLDER + attachment.FileName;
+                        attachment.SaveAsFile(tempPath);
+                        FileInfo tempFile = new FileInfo(tempPath);
+                        size = tempFile.Length;
+                        File.Delete(tempPath);
+                    }
+                    catch (Exception e)
+                    {
+                        EventLogger.LogError("Unable to access the temp path: " + e.Message + "\n" + e.StackTrace + "\n", "");
+                    }
+                }
+
+                fileSize += size;
+                if (fileSize > threshold) return true;
+            }
+            return false;
+        }
+    }      
+}

@@ -1,0 +1,12 @@
+namespace OutlookAddIn1.UserControls.Components
+{
+    using System.Windows.Controls;
+
+    public partial class InvalidLicensePage : UserControl
+    {
+        public InvalidLicensePage()
+        {
+            InitializeComponent();
+        }
+    }
+}
