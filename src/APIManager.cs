@@ -22,9 +22,9 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Threading;
 using System.Xml;
-using WPFDialog_Message;
 using Exception = System.Exception;
 using Action = System.Action;
+using EndPoint = OutlookAddIn1.Api.EndPoint;
 
 namespace OutlookAddIn1
 {
@@ -323,7 +323,7 @@ namespace OutlookAddIn1
                 }
                 else if (!inviteResult.Success)
                 {
-                    await currentDisPatcher.BeginInvoke(new Action(() => 
+                    currentDisPatcher.BeginInvoke(new Action(() => 
                     {
                         WPFDialogManager.SetDialog(
                        Text.error,
@@ -335,7 +335,7 @@ namespace OutlookAddIn1
                        Constants.RED,
                        "",
                        Visibility.Collapsed); 
-                    }), DispatcherPriority.Loaded, null);
+                    }), DispatcherPriority.Loaded, null).Wait();
 
                     return Result<bool>.Error("");
                 }
@@ -751,7 +751,7 @@ namespace OutlookAddIn1
         {
             List<string> recipients = new List<string>();
 
-            foreach (Recipient recipient in fMailItem.Recipients)
+            foreach (Microsoft.Office.Interop.Outlook.Recipient recipient in fMailItem.Recipients)
             {
                 recipients.Add(MailUtil.GetRecipientSMTPAddress(recipient));
             }

@@ -1,4 +1,3 @@
-using OutlookAddIn1.Util;
 using System.Net.Http;
 
 namespace OutlookAddIn1

@@ -90,7 +90,7 @@ namespace OutlookAddIn1
         private static CaldeDorMailItem CreateNewMailItem(MailItem mailItem)
         {
             EventLogger.LogDebug("No corresponding CaldeDorMailItem found for MailItem, instantiating a new CaldeDorMailItem");
-            return MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(mailItem);
+            return MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(mailItem, null, null, null);
         }
 
         #endregion
@@ -323,7 +323,7 @@ namespace OutlookAddIn1
 
         private static bool IsSymbolicLinkAttachment(long size)
         {
-            var symbolicLinkSize = Settings.SettingValueManager<long>.GetValue(-1, Config.Instance.SymbolicLinkTreshold);
+            var symbolicLinkSize = Settings.SettingValueManager.GetValue<long>(-1, Config.Instance.SymbolicLinkTreshold);
             return (CaldeDor.PluginSettingsV2.SendToLocalDomains && size > 1024 * 1024 * CaldeDor.PluginSettingsV2.AttachmentSizeThreshold) || (size > (1024 * 1024 * symbolicLinkSize) && symbolicLinkSize != -1);
         }
 

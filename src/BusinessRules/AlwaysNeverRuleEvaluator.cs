@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Mail;
-using OutlookAddIn1.Api.model.BusinessRulesV1;
+using static OutlookAddIn1.Api.model.BusinessRulesV1;
 
 namespace OutlookAddIn1.BusinessRules
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Microsoft.Office.Interop.Outlook;
 using OutlookAddIn1.ApplicationManagement;
-using OutlookAddIn1.Endpoint;
 using OutlookAddIn1.Utilities;
 using Microsoft.Win32;
 using OutlookAddIn1.Dialogs;
@@ -186,6 +185,7 @@ namespace OutlookAddIn1.Mail
 
                     var dialog = new CaldeDorDialog();
                     dialog.SetDialog(Text.CaldeDorSavedMessageTitle, "M11,9H13V7H11M12,20C7.59,20 4,16.41 4,12C4,7.59 7.59,4 12,4C16.41,4 20,7.59 20,12C20,16.41 16.41,20 12,20M12,2A10,10 0 0,0 2,12A10,10 0 0,0 12,22A10,10 0 0,0 22,12A10,10 0 0,0 12,2M11,17H13V11H11V17Z", Text.CaldeDorSavedMessage, new VersionNumberProvider().GetVersion(), Visibility.Visible, Text.ok, Constants.BLUE, "", Visibility.Visible);
+                    dialog.ShowDialog();
 
                     if (dialog.remindCheckbox.IsChecked!=null && dialog.remindCheckbox.IsChecked.Value)
                     {

@@ -1,5 +1,4 @@
 using Microsoft.Win32;
-using OutlookAddIn1.Util;
 
 namespace OutlookAddIn1.Settings
 {

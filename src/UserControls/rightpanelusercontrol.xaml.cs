@@ -565,7 +565,7 @@ namespace OutlookAddIn1.UserControls
         private static CaldeDorMailItem CreateNewMailItem(MailItem mailItem)
         {
             EventLogger.LogDebug("No corresponding CaldeDorMailItem found for MailItem, instantiating a new CaldeDorMailItem", "");
-            return MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(mailItem);
+            return MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(mailItem, null, null, null);
         }
 
         /// <summary>

@@ -1,0 +1,23 @@
+using System.Globalization;
+
+namespace OutlookAddIn1.Settings
+{
+    /// <summary>
+    /// The language of the download page and the language code the mail item started with.
+    /// </summary>
+    public class LanguageSettings
+    {
+        public string DownloadLanguage { get; set; }
+        public string InitialLanguageCode { get; set; }
+
+        /// <summary>
+        /// Starts with the configured language, else the language of Outlook's user interface.
+        /// </summary>
+        public LanguageSettings()
+        {
+            string language = Config.Instance.Language ?? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            DownloadLanguage = language;
+            InitialLanguageCode = language;
+        }
+    }
+}
