@@ -99,7 +99,7 @@ namespace OutlookAddIn1
             Config.Reload();
             EventLogger.LogInfo($"Loading CaldeDor. Server: {Config.Instance.Server}, API key: {Redact.Secret(Config.Instance.APIKey)}, language: {Config.Instance.Language}, log level: {Config.Instance.DebugMode}");
 
-            string lang = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            string lang = string.IsNullOrEmpty(Config.Instance.Language) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : Config.Instance.Language;
             var retries = new RetryBudget(Config.Instance.StartupConnectionRetryCount);
 
             TypedApiResult<PluginSettingsV2> settings = await APIManager.GetOutlookSettings(lang).ConfigureAwait(false);
