@@ -99,7 +99,8 @@ namespace OutlookAddIn1
             Config.Reload();
             EventLogger.LogInfo($"Loading CaldeDor. Server: {Config.Instance.Server}, API key: {Redact.Secret(Config.Instance.APIKey)}, language: {Config.Instance.Language}, log level: {Config.Instance.DebugMode}");
 
-            string lang = string.IsNullOrEmpty(Config.Instance.Language) ? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName : Config.Instance.Language;
+            // APIManager asks in the configured language, else in this one.
+            string lang = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
             var retries = new RetryBudget(Config.Instance.StartupConnectionRetryCount);
 
             TypedApiResult<PluginSettingsV2> settings = await APIManager.GetOutlookSettings(lang).ConfigureAwait(false);

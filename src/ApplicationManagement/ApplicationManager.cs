@@ -56,9 +56,18 @@ namespace OutlookAddIn1.ApplicationManagement
             }
         }
 
+        /// <summary>Tracks the mail item; one tracked before with the same id is replaced by it.</summary>
         public static void AddMailItem(CaldeDorMailItem mailItem)
         {
-            CaldeDorMailItems.Add(mailItem);
+            int index = CaldeDorMailItems.FindIndex(item => item.ID == mailItem.ID);
+            if (index >= 0)
+            {
+                CaldeDorMailItems[index] = mailItem;
+            }
+            else
+            {
+                CaldeDorMailItems.Add(mailItem);
+            }
         }
 
         public static void RemoveMailItem(CaldeDorMailItem mailItem)
@@ -73,7 +82,7 @@ namespace OutlookAddIn1.ApplicationManagement
             Instance.OpenedEmailIds.Remove(mailItem.ID);
         }
 
-        /// <summary>The newest tracked mail item with this id, or null.</summary>
+        /// <summary>The tracked mail item with this id, or null.</summary>
         public static CaldeDorMailItem GetCorrespondingCaldeDorMailItemForId(string id)
         {
             if (string.IsNullOrEmpty(id))

@@ -154,11 +154,7 @@ namespace OutlookAddIn1.Mail
             downloadSettings.NumberOfDaysToStore = rightPanel.ReturnMaxDaysStoreAmount();
             downloadSettings.NumberOfTimesToDownload = rightPanel.ReturnDownloadAmount();
 
-            if (!CheckVerification(rightPanel, downloadSettings))
-            {
-                fMailItem.BusySending = false;
-                return;
-            }
+            if (!CheckVerification(rightPanel, downloadSettings)) return;
 
             BusinessRulesV1 businessRules = CaldeDor.PluginSettingsV2.BusinessRules;
             if (item != null && businessRules != null && businessRules.Enabled)

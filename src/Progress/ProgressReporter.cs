@@ -16,8 +16,6 @@ namespace OutlookAddIn1.Progress
         /// </summary>
         public long TotalBytes { get; set; }
 
-        public long BytesUploaded => Interlocked.Read(ref bytesUploaded);
-
         /// <summary>
         /// Adds (or, for a retried upload, takes back) bytes and returns the model to report.
         /// </summary>

@@ -10,6 +10,7 @@ using OutlookAddIn1.Sys;
 using OutlookAddIn1.Utilities;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -154,7 +155,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// </summary>
         public async Task SetVerificationText()
         {
-            VerificationOptionsResult result = await APIManager.GetVerificationOptions(Config.Instance.Language);
+            VerificationOptionsResult result = await APIManager.GetVerificationOptions(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName);
             if (result != null && result.Success && result.Value != null)
             {
                 verificationExplanations = result.Value.verificationMethodsExplanation;
