@@ -63,8 +63,7 @@ namespace OutlookAddIn1
         {
             get
             {
-                string value = ReadString(POLICY_REGISTRY_KEY, RegistrySetting.SYMBOLIC_LINK_TRESHOLD.ToString())
-                    ?? ReadString(RegistrySetting.SYMBOLIC_LINK_TRESHOLD);
+                string value = ReadPolicyOrUserValue(RegistrySetting.SYMBOLIC_LINK_TRESHOLD);
                 return long.TryParse(value, out long treshold) ? new SettingValue<long>(true, treshold) : new SettingValue<long>(false, 0);
             }
         }
@@ -100,7 +99,18 @@ namespace OutlookAddIn1
 
         private static bool ReadBool(RegistrySetting setting)
         {
-            string value = ReadString(setting);
+            return IsTrue(ReadString(setting));
+        }
+
+        /// <summary>A setting's group policy value, else the user's; null when neither is set.</summary>
+        public static string ReadPolicyOrUserValue(RegistrySetting setting)
+        {
+            return ReadString(POLICY_REGISTRY_KEY, setting.ToString()) ?? ReadString(setting);
+        }
+
+        /// <summary>A registry flag is on as "1" or "True".</summary>
+        public static bool IsTrue(string value)
+        {
             return value == "1" || (bool.TryParse(value, out bool result) && result);
         }
 

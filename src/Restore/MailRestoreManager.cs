@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Office.Interop.Outlook;
-using Microsoft.Win32;
 using OutlookAddIn1.Api.model;
 using OutlookAddIn1.Mail;
 using OutlookAddIn1.Properties;
@@ -217,18 +216,8 @@ namespace OutlookAddIn1.Restore
         /// </summary>
         private static T GetSetting<T>(RegistrySetting setting, T serverValue)
         {
-            string value = null;
-            foreach (var keyName in new[] { Config.POLICY_REGISTRY_KEY, Config.REGISTRY_KEY })
-            {
-                using (RegistryKey key = Registry.CurrentUser.OpenSubKey(keyName))
-                {
-                    value = value ?? key?.GetValue(setting.ToString())?.ToString();
-                }
-            }
-
-            object registryValue = typeof(T) == typeof(bool)
-                ? (object)(value == "1" || (bool.TryParse(value, out bool result) && result))
-                : value;
+            string value = Config.ReadPolicyOrUserValue(setting);
+            object registryValue = typeof(T) == typeof(bool) ? (object)Config.IsTrue(value) : value;
             return SettingValueManager.GetValue(serverValue, new SettingValue<T>(value != null, (T)registryValue));
         }
     }
