@@ -194,6 +194,14 @@ namespace OutlookAddIn1
         {
             return rightPanelUserControl1.HomePage.linkGeneratedSuccesful;
         }
+        public string GetGeneratedLink()
+        {
+            return rightPanelUserControl1.HomePage.PassWordLinkText.Text;
+        }
+        public List<string> GetLinkRecipients()
+        {
+            return rightPanelUserControl1.HomePage.LinkRecipients;
+        }
 
         public void ResetGenerateLinkButton()
         {

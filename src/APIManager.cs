@@ -246,6 +246,7 @@ namespace OutlookAddIn1
         public static async Task<TypedApiResult<BusinessRulesScanResult>> ScanAttachments(Attachments attachments, String emailAddres)
         {
             string uri = EndpointMapper.GetEndPointAddress(EndPoint.SCANATTACHMENTS);
+            TypedApiResult<BusinessRulesScanResult> cleanResult = null;
 
             foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in attachments)
             {
@@ -268,7 +269,11 @@ namespace OutlookAddIn1
 
                         File.Delete(temporaryCopiedFileLocation);
 
-                        return scanResult;
+                        if (scanResult?.Value != null && scanResult.Value.MatchFound)
+                        {
+                            return scanResult;
+                        }
+                        cleanResult = scanResult;
                     }
                 }
                 catch (Exception ex)
@@ -277,7 +282,7 @@ namespace OutlookAddIn1
                 }
             }
 
-            return TypedApiResult<BusinessRulesScanResult>.Error("Failed to scan attachments");
+            return cleanResult ?? TypedApiResult<BusinessRulesScanResult>.Error("Failed to scan attachments");
         }
 
         public static async Task<Result<Boolean>> SendInvites(List<string> recipients, String mobilenumber = "")

@@ -29,11 +29,12 @@ namespace OutlookAddIn1
         private const int RETRY_DELAY_MILLISECONDS = 1000;
 
         public static PluginSettingsV2 PluginSettingsV2 { get; set; } = new PluginSettingsV2();
-        public static TransferAvailabilitySettingsV1 DownloadSettings { get; set; } = new TransferAvailabilitySettingsV1();
-        public static RestoreSentMailSettingsV1 RestoreSentMailSettings { get; set; } = new RestoreSentMailSettingsV1();
+        // Read from PluginSettingsV2, so settings loaded again (after a reconnect) count at once.
+        public static TransferAvailabilitySettingsV1 DownloadSettings => PluginSettingsV2.DownloadSettings ?? new TransferAvailabilitySettingsV1();
+        public static RestoreSentMailSettingsV1 RestoreSentMailSettings => PluginSettingsV2.RestoreSentMailSettings ?? new RestoreSentMailSettingsV1();
         public static PasswordRules PasswordRules { get; set; } = new PasswordRules();
         public static IList<string> AllowedVerifications { get; set; }
-        public static bool KeepOriginalMailSubject { get; set; }
+        public static bool KeepOriginalMailSubject => PluginSettingsV2.KeepOriginalSubject;
         public static bool RegisterButtonPressed { get; set; }
 
         // Kept as text and as object: fields of WPF types would stop this class loading without WPF.
@@ -121,9 +122,6 @@ namespace OutlookAddIn1
             VerificationOptionsResult verificationOptions = await APIManager.GetVerificationOptions(lang).ConfigureAwait(false);
 
             PluginSettingsV2 = settings.Value;
-            DownloadSettings = settings.Value.DownloadSettings;
-            RestoreSentMailSettings = settings.Value.RestoreSentMailSettings;
-            KeepOriginalMailSubject = settings.Value.KeepOriginalSubject;
             portalColor = settings.Value.StyleSettings?.Colors?.PrimaryColor;
             EventLogger.LogInfo("The plugin settings are retrieved: " + PluginSettingsV2);
 
@@ -169,8 +167,20 @@ namespace OutlookAddIn1
         private void CreateFormsManager()
         {
             formsManager = new ADXOlFormsManager();
-            formsManager.Items.Add(new ADXOlFormsCollectionItem { FormClassName = "OutlookAddIn1.ADXOlRightPanel" });
-            formsManager.Items.Add(new ADXOlFormsCollectionItem { FormClassName = "OutlookAddIn1.ADXTopbar" });
+            formsManager.Items.Add(new ADXOlFormsCollectionItem
+            {
+                FormClassName = "OutlookAddIn1.ADXOlRightPanel",
+                InspectorItemTypes = ADXOlInspectorItemTypes.olMail,
+                InspectorLayout = ADXOlInspectorLayout.RightSubpane,
+                ExplorerItemTypes = ADXOlExplorerItemTypes.olMailItem,
+                ExplorerLayout = ADXOlExplorerLayout.RightSubpane
+            });
+            formsManager.Items.Add(new ADXOlFormsCollectionItem
+            {
+                FormClassName = "OutlookAddIn1.ADXTopbar",
+                InspectorItemTypes = ADXOlInspectorItemTypes.olMail,
+                InspectorLayout = ADXOlInspectorLayout.TopSubpane
+            });
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Win32;
 using OutlookAddIn1.Settings;
 using OutlookAddIn1.UserRegistration;
@@ -37,9 +38,14 @@ namespace OutlookAddIn1
             set => userApiKey = value;
         }
 
+        /// <summary>
+        /// The configured language; when none is configured, the Windows display language if the
+        /// add-in offers it (Languages.List), else English.
+        /// </summary>
         public string Language
         {
-            get => language ?? ReadString(RegistrySetting.LANGUAGE);
+            get => language ?? ReadString(RegistrySetting.LANGUAGE)
+                ?? (Languages.GetLanguageWithLanguageCode(CultureInfo.CurrentUICulture.TwoLetterISOLanguageName) ?? Languages.ENGLISH).LanguageCode;
             set => language = value;
         }
 

@@ -96,6 +96,12 @@ namespace OutlookAddIn1.Mail
                 return;
             }
 
+            if (fMailItem.RightPanel != null && fMailItem.RightPanel.GetLinkGeneratedSuccesful())
+            {
+                cancel = !CanSendWithGeneratedLink(fMailItem, mailItem);
+                return;
+            }
+
             fMailItem.MailActionManager = new MailActionManager();
             MailActionQualifier.AddMailActions(fMailItem);
             if (!fMailItem.MailActionManager.MailActions.Contains(MailAction.ENCRYPT))
@@ -120,6 +126,31 @@ namespace OutlookAddIn1.Mail
             }
 
             ProcessMessage(fMailItem, fMailItem.RecipientManager.GetTransferRecipients(mailItem), mailItem, ref cancel);
+        }
+
+        /// <summary>
+        /// The files of a mail whose link was generated in the panel are on the server already, so
+        /// Outlook sends the mail as it is, provided the link is in its body and it has no recipient
+        /// the link was not generated for.
+        /// </summary>
+        private static bool CanSendWithGeneratedLink(CaldeDorMailItem fMailItem, MailItem mailItem)
+        {
+            ADXOlRightPanel rightPanel = fMailItem.RightPanel;
+            if (!(mailItem.HTMLBody ?? "").Contains(rightPanel.GetGeneratedLink()))
+            {
+                ShowError(Text.MissingLinkInMailBody);
+                return false;
+            }
+
+            List<string> linkRecipients = rightPanel.GetLinkRecipients();
+            if (fMailItem.RecipientManager.GetTransferRecipients(mailItem).Any(recipient => !linkRecipients.Contains(recipient.MailAddress, StringComparer.OrdinalIgnoreCase)))
+            {
+                ShowError(Text.AddRecipientAfterLinkGenerated);
+                return false;
+            }
+
+            EventLogger.LogInfo("Mail with a generated link is sent as it is.");
+            return true;
         }
 
         private static void ShowRightPanel(CaldeDorMailItem fMailItem)

@@ -57,11 +57,12 @@ namespace OutlookAddIn1.Mail
 
         /// <summary>
         /// The doctor method for the events being used to determine the 
-        /// saving of attachments.
+        /// saving of attachments. The mail's CaldeDor settings are saved with it as user properties.
         /// </summary>
         /// <param name="Cancel"></param>
         private void MailItem_Write(ref bool Cancel)
         {
+            SaveMailItemProperties(false);
             Run0KBCheck();
             if (_0kb)
             {

@@ -1,5 +1,3 @@
-using System.Globalization;
-
 namespace OutlookAddIn1.Settings
 {
     /// <summary>
@@ -11,11 +9,11 @@ namespace OutlookAddIn1.Settings
         public string InitialLanguageCode { get; set; }
 
         /// <summary>
-        /// Starts with the configured language, else the language of Outlook's user interface.
+        /// Starts with the add-in's language (Config.Language).
         /// </summary>
         public LanguageSettings()
         {
-            string language = Config.Instance.Language ?? CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+            string language = Config.Instance.Language;
             DownloadLanguage = language;
             InitialLanguageCode = language;
         }

@@ -1,6 +1,7 @@
 // Stand-in for Add-in Express's AddinExpress.OL forms manager: ADXOlFormsManager holds the form
 // items; each ADXOlFormsCollectionItem names its form class and creates one form per Outlook window
-// (explorer or inspector) the first time that window asks for it.
+// (explorer or inspector) the first time that window asks for it. The item types and layouts that say
+// where Outlook shows a form are kept but not acted on: there is no Outlook window to show it in.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -31,6 +32,14 @@ namespace AddinExpress.OL
 
         /// <summary>Full name of the form class, e.g. "OutlookAddIn1.ADXOlRightPanel".</summary>
         public string FormClassName { get; set; }
+
+        public ADXOlInspectorItemTypes InspectorItemTypes { get; set; }
+
+        public ADXOlInspectorLayout InspectorLayout { get; set; }
+
+        public ADXOlExplorerItemTypes ExplorerItemTypes { get; set; }
+
+        public ADXOlExplorerLayout ExplorerLayout { get; set; }
 
         /// <summary>The form of this item in the given window, created on the window's first request.</summary>
         public ADXOlForm GetForm(object window)
@@ -65,5 +74,28 @@ namespace AddinExpress.OL
             }
             throw new TypeLoadException("Form class not found: " + FormClassName);
         }
+    }
+
+    [Flags]
+    public enum ADXOlInspectorItemTypes
+    {
+        olMail = 1
+    }
+
+    public enum ADXOlInspectorLayout
+    {
+        RightSubpane = 1,
+        TopSubpane
+    }
+
+    [Flags]
+    public enum ADXOlExplorerItemTypes
+    {
+        olMailItem = 1
+    }
+
+    public enum ADXOlExplorerLayout
+    {
+        RightSubpane = 1
     }
 }

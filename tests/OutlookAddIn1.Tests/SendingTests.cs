@@ -38,7 +38,7 @@ namespace OutlookAddIn1.Tests
             {
                 TestEnvironment.SetSetting(setting, null);
             }
-            CaldeDor.RestoreSentMailSettings = new RestoreSentMailSettingsV1
+            CaldeDor.PluginSettingsV2.RestoreSentMailSettings = new RestoreSentMailSettingsV1
             {
                 RestoreOriginalMail = true, RestoreUseSeparateFolder = separateFolder, RestoreFolderInsideSentItems = insideSentItems, RestoreFolderName = "Restored"
             };
@@ -144,6 +144,24 @@ namespace OutlookAddIn1.Tests
 
             Assert.Equal(never, outcome.NeverWithCaldeDor);
             Assert.Equal(always, outcome.AlwaysWithCaldeDor);
+        }
+
+        [Fact]
+        public void AttachmentScanFindsTheMatchInALaterAttachment()
+        {
+            TestEnvironment.UseStandInServer();
+            OutlookMailItem mail = new OutlookApplication("sender@example.com", "Sender").NewMail();
+            foreach (var (name, text) in new[] { ("notes.txt", "lunch menu for friday"), ("payroll.txt", "salary of all staff") })
+            {
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+                File.WriteAllText(Path.Combine(folder, name), text);
+                mail.Attachments.Add(Path.Combine(folder, name));
+            }
+
+            var result = APIManager.ScanAttachments(mail.Attachments, "sender@example.com").Result;
+
+            Assert.True(result.Value.MatchFound);
+            Assert.Equal("salary", result.Value.Match, ignoreCase: true);
         }
 
         [Theory]

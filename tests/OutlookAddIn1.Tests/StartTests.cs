@@ -1,7 +1,9 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using AddinExpress.OL;
 using Microsoft.Office.Tools.Outlook;
 using Microsoft.Win32;
@@ -109,6 +111,25 @@ namespace OutlookAddIn1.Tests
             {
                 SetPolicy("SYMBOLIC_LINK_TRESHOLD", null);
                 TestEnvironment.SetSetting("SYMBOLIC_LINK_TRESHOLD", null);
+            }
+        }
+
+        [Fact]
+        public void Language_NoneConfigured_DisplayLanguageWhenOffered_ElseEnglish()
+        {
+            CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
+            TestEnvironment.SetSetting("LANGUAGE", null);
+            Config.Reload();
+            try
+            {
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("de-DE");
+                Assert.Equal("de", Config.Instance.Language);
+                Thread.CurrentThread.CurrentUICulture = new CultureInfo("ja-JP");
+                Assert.Equal("en", Config.Instance.Language);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentUICulture = uiCulture;
             }
         }
 

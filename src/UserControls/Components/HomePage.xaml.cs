@@ -39,7 +39,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// <summary>
         /// Keys of one entry of VerificationOptions.verificationMethodsExplanation.
         /// </summary>
-        private const string EXPLANATION_METHOD_KEY = "verificationMethod";
+        private const string EXPLANATION_METHOD_KEY = "method";
         private const string EXPLANATION_TEXT_KEY = "explanation";
 
         private static readonly Dictionary<string, string> MethodIcons = new Dictionary<string, string>
@@ -73,6 +73,11 @@ namespace OutlookAddIn1.UserControls.Components
         public bool ButtonLinkGeneratedPressed { get; set; }
 
         public bool linkGeneratedSuccesful;
+
+        /// <summary>
+        /// The addresses the last link was generated for; a recipient added later cannot use it.
+        /// </summary>
+        public List<string> LinkRecipients { get; private set; } = new List<string>();
 
         private CaldeDorMailItem fMailItem;
         private bool secondMethodShown;
@@ -125,6 +130,10 @@ namespace OutlookAddIn1.UserControls.Components
             recipientRows.Clear();
             recipientNumberBoxes.Clear();
             invalidRecipientNumbers.Clear();
+            if (IsChosen(SMS))
+            {
+                SyncRecipientRows(fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem));
+            }
 
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
             PlusButton.Fill = MinusButton.Fill;
@@ -838,7 +847,9 @@ namespace OutlookAddIn1.UserControls.Components
             LinkProgressStackPanel.Visibility = Visibility.Visible;
 
             EventLogger.LogInfo("Generate link button pressed.", "");
-            EmailActions.ProcessGenerateLink(fMailItem, fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem));
+            List<TransferRecipient> recipients = fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem);
+            LinkRecipients = recipients.Select(recipient => recipient.MailAddress).ToList();
+            EmailActions.ProcessGenerateLink(fMailItem, recipients);
 
             // The checks before the upload stopped it (they tell the user why).
             if (!fMailItem.BusySending)

@@ -163,7 +163,7 @@ namespace OutlookAddIn1.UserControls.Components
             {
                 LanguageBorder.BorderBrush = new SolidColorBrush(Constants.BORDER_COLOR_GREY);
                 Language_Arrow.Data = Geometry.Parse(Constants.ARROW_DOWN); ;
-                Language_DropBox.Visibility = Visibility.Hidden;
+                Language_DropBox.Visibility = Visibility.Collapsed;
             }
 
         }
