@@ -19,7 +19,6 @@ namespace InMemoryOutlook
         protected long flags = 4L;
 
         private OutlookUserProperties collection;
-        private object value;
 
         protected OutlookUserProperty()
         {
@@ -27,34 +26,12 @@ namespace InMemoryOutlook
 
         private static readonly Lazy<System.Type> DispatchType = new Lazy<System.Type>(EmitDispatchType);
 
-        internal static OutlookUserProperty Create(OutlookUserProperties collection, string name, OlUserPropertyType type)
+        internal static OutlookUserProperty Create(OutlookUserProperties collection, string name)
         {
             var property = (OutlookUserProperty)Activator.CreateInstance(DispatchType.Value);
             property.collection = collection;
             property.Name = name;
-            property.Type = type;
-            property.Value = DefaultValue(type);
             return property;
-        }
-
-        private static object DefaultValue(OlUserPropertyType type)
-        {
-            switch (type)
-            {
-                case OlUserPropertyType.olYesNo:
-                    return false;
-                case OlUserPropertyType.olNumber:
-                case OlUserPropertyType.olCurrency:
-                case OlUserPropertyType.olPercent:
-                    return 0d;
-                case OlUserPropertyType.olInteger:
-                case OlUserPropertyType.olDuration:
-                    return 0;
-                case OlUserPropertyType.olDateTime:
-                    return new DateTime(4501, 1, 1);
-                default:
-                    return "";
-            }
         }
 
         /// <summary>A sealed subclass with the public long property "[DispID=107]" over <see cref="flags"/>.</summary>
@@ -91,78 +68,35 @@ namespace InMemoryOutlook
             return type.CreateType();
         }
 
-        public Application Application => collection.Application;
+        internal string Name { get; private set; }
 
-        public object Parent => collection.Parent;
-
-        public string Name { get; private set; }
-
-        public OlUserPropertyType Type { get; private set; }
-
-        public object Value
-        {
-            get => value;
-            set { this.value = value; collection.Changed(); }
-        }
-
-        public string Formula { get; set; } = "";
+        public object Value { get; set; }
 
         public void Delete()
         {
-            collection.Remove(collection.IndexOf(this) + 1);
+            collection.Remove(this);
         }
     }
 
     public class OutlookUserProperties : UserProperties
     {
-        private readonly OutlookMailItem mail;
         private readonly List<OutlookUserProperty> properties = new List<OutlookUserProperty>();
 
-        internal OutlookUserProperties(OutlookMailItem mail)
+        internal void Remove(OutlookUserProperty property)
         {
-            this.mail = mail;
+            properties.Remove(property);
         }
-
-        internal int IndexOf(OutlookUserProperty property)
-        {
-            return properties.IndexOf(property);
-        }
-
-        internal void Changed()
-        {
-            mail.Changed();
-        }
-
-        public Application Application => mail.Application;
-
-        public object Parent => mail;
-
-        public int Count => properties.Count;
-
-        public UserProperty this[object Index] => Index is string name ? Find(name) : properties[Convert.ToInt32(Index) - 1];
 
         public UserProperty Add(string Name, OlUserPropertyType Type, [Optional] object AddToFolderFields, [Optional] object DisplayFormat)
         {
-            OutlookUserProperty property = OutlookUserProperty.Create(this, Name, Type);
+            OutlookUserProperty property = OutlookUserProperty.Create(this, Name);
             properties.Add(property);
-            mail.Changed();
             return property;
         }
 
         public UserProperty Find(string Name, [Optional] object Custom)
         {
             return properties.FirstOrDefault(property => string.Equals(property.Name, Name, StringComparison.OrdinalIgnoreCase));
-        }
-
-        public void Remove(int Index)
-        {
-            properties.RemoveAt(Index - 1);
-            mail.Changed();
-        }
-
-        public System.Collections.IEnumerator GetEnumerator()
-        {
-            return properties.ToList().GetEnumerator();
         }
     }
 }

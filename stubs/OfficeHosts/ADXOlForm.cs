@@ -1,7 +1,7 @@
 // Stand-in for Add-in Express's AddinExpress.OL.ADXOlForm: a form embedded in an Outlook window
 // that raises ADXBeforeFormShow/ADXAfterFormShow when it is shown, ADXAfterFormHide when it is
-// hidden, ADXEnter when it is activated, and ADXFolderSwitch/ADXInspectorActivate when the host
-// reports a folder switch or an inspector activation (RaiseADX... methods).
+// hidden and ADXEnter when it is activated. ADXFolderSwitch and ADXInspectorActivate are declared
+// for the add-in's handlers; nothing here raises them.
 using System;
 using AddinExpress.Extensions;
 
@@ -17,8 +17,8 @@ namespace AddinExpress.OL
         public event ADXAfterFormShowEventHandler ADXAfterFormShow;
         public event EventHandler<ADXAfterFormHideEventArgs> ADXAfterFormHide;
         public event EventHandler<ADXEnterEventArgs> ADXEnter;
-        public event EventHandler<ADXFolderSwitchEventArgs> ADXFolderSwitch;
-        public event EventHandler<ADXInspectorActivateEventArgs> ADXInspectorActivate;
+        public event EventHandler<ADXFolderSwitchEventArgs> ADXFolderSwitch { add { } remove { } }
+        public event EventHandler<ADXInspectorActivateEventArgs> ADXInspectorActivate { add { } remove { } }
 
         protected override void SetVisibleCore(bool value)
         {
@@ -36,25 +36,7 @@ namespace AddinExpress.OL
         protected override void OnActivated(EventArgs e)
         {
             base.OnActivated(e);
-            RaiseADXEnter();
-        }
-
-        /// <summary>The form (or its Outlook window pane) received the focus.</summary>
-        public void RaiseADXEnter()
-        {
             ADXEnter?.Invoke(this, new ADXEnterEventArgs());
-        }
-
-        /// <summary>The explorer the form belongs to switched to another folder.</summary>
-        public void RaiseADXFolderSwitch()
-        {
-            ADXFolderSwitch?.Invoke(this, new ADXFolderSwitchEventArgs());
-        }
-
-        /// <summary>The inspector the form belongs to was activated.</summary>
-        public void RaiseADXInspectorActivate()
-        {
-            ADXInspectorActivate?.Invoke(this, new ADXInspectorActivateEventArgs());
         }
 
         public class ADXAfterFormHideEventArgs : EventArgs

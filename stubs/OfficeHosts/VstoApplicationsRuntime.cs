@@ -9,9 +9,6 @@ namespace Microsoft.VisualStudio.Tools.Applications.Runtime
     {
         public StartupObjectAttribute(int order)
         {
-            Order = order;
         }
-
-        public int Order { get; }
     }
 }

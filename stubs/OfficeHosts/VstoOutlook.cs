@@ -59,20 +59,18 @@ namespace Microsoft.Office.Tools.Outlook
 
     /// <summary>
     /// Base of the add-in class. The loader calls RuntimeStartup (Initialize, then
-    /// FinishInitialization, whose base raises Startup through OnStartup), RuntimeRequestService
-    /// for the ribbon and RuntimeShutdown (OnShutdown raises Shutdown).
+    /// FinishInitialization, whose base raises Startup), RuntimeRequestService for the ribbon and
+    /// RuntimeShutdown (raises Shutdown).
     /// </summary>
     public class OutlookAddInBase
     {
         private static readonly Guid RibbonExtensibilityGuid = new Guid("000C0396-0000-0000-C000-000000000046");
 
-        private readonly Factory factory;
         private readonly IServiceProvider serviceProvider;
         private readonly List<IFormRegion> formRegions = new List<IFormRegion>();
 
         protected OutlookAddInBase(Factory factory, IServiceProvider serviceProvider, string primaryCookie, string identifier)
         {
-            this.factory = factory;
             this.serviceProvider = serviceProvider;
         }
 
@@ -90,27 +88,12 @@ namespace Microsoft.Office.Tools.Outlook
 
         protected virtual void FinishInitialization()
         {
-            OnStartup();
-        }
-
-        protected virtual void OnStartup()
-        {
             Startup?.Invoke(this, EventArgs.Empty);
-        }
-
-        protected virtual void OnShutdown()
-        {
-            Shutdown?.Invoke(this, EventArgs.Empty);
         }
 
         protected virtual object CreateRibbonExtensibilityObject()
         {
             return null;
-        }
-
-        protected virtual object RequestService(Guid serviceGuid)
-        {
-            return serviceGuid == RibbonExtensibilityGuid ? CreateRibbonExtensibilityObject() : null;
         }
 
         public void RuntimeStartup()
@@ -121,12 +104,12 @@ namespace Microsoft.Office.Tools.Outlook
 
         public void RuntimeShutdown()
         {
-            OnShutdown();
+            Shutdown?.Invoke(this, EventArgs.Empty);
         }
 
         public object RuntimeRequestService(Guid serviceGuid)
         {
-            return RequestService(serviceGuid);
+            return serviceGuid == RibbonExtensibilityGuid ? CreateRibbonExtensibilityObject() : null;
         }
 
         /// <summary>The form regions of this add-in (it registers none with the runtime).</summary>

@@ -2,12 +2,6 @@
 // the enums the add-in uses, with Outlook's values. Compiled into the add-in like Outlook_extended.cs.
 namespace Microsoft.Office.Interop.Outlook
 {
-    public enum OlItemType
-    {
-        olMailItem = 0, olAppointmentItem = 1, olContactItem = 2, olTaskItem = 3, olJournalItem = 4,
-        olNoteItem = 5, olPostItem = 6, olDistributionListItem = 7
-    }
-
     public enum OlDefaultFolders
     {
         olFolderDeletedItems = 3, olFolderOutbox = 4, olFolderSentMail = 5, olFolderInbox = 6, olFolderCalendar = 9,
@@ -31,11 +25,6 @@ namespace Microsoft.Office.Interop.Outlook
         olNormal = 0, olPersonal = 1, olPrivate = 2, olConfidential = 3
     }
 
-    public enum OlImportance
-    {
-        olImportanceLow = 0, olImportanceNormal = 1, olImportanceHigh = 2
-    }
-
     public enum OlAttachmentType
     {
         olByValue = 1, olByReference = 4, olEmbeddeditem = 5, olOLE = 6
@@ -44,11 +33,6 @@ namespace Microsoft.Office.Interop.Outlook
     public enum OlMailRecipientType
     {
         olOriginator = 0, olTo = 1, olCC = 2, olBCC = 3
-    }
-
-    public enum OlInspectorClose
-    {
-        olSave = 0, olDiscard = 1, olPromptForSave = 2
     }
 
     public enum OlAddressEntryUserType

@@ -2,7 +2,6 @@
 // against the business rules of rules.json (word list and regular expressions), file names against
 // its blocked extensions and transfer ids against those in use (XML answers), upload validation
 // (blocked extensions and size limits), and the add-in's log lines (<data>/logs).
-using System.IO.Compression;
 using System.Net;
 using System.Text;
 using System.Text.Json;
@@ -13,8 +12,6 @@ using Microsoft.AspNetCore.Http.Features;
 internal static class ScanEndpoints
 {
     private static readonly TimeSpan RegexTimeout = TimeSpan.FromSeconds(5);
-    private static readonly Regex ParagraphEnd = new Regex(@"</(w|a|text):p>");
-    private static readonly Regex Tag = new Regex(@"<[^>]*>");
 
     private sealed record ScanTextRequest(string Subject, string Body);
 
@@ -78,7 +75,7 @@ internal static class ScanEndpoints
         {
             using var content = new MemoryStream();
             await attachment.CopyToAsync(content);
-            string match = FindMatch(TextOf(content.ToArray()));
+            string match = FindMatch(Encoding.UTF8.GetString(content.ToArray()));
             if (match != null) return ScanResult(match, "Attachment");
         }
         return ScanResult(null, null);
@@ -156,31 +153,6 @@ internal static class ScanEndpoints
             }
         }
         return null;
-    }
-
-    /// <summary>The text of a file: of the XML parts of an Office/OpenDocument file, else the bytes read as UTF-8.</summary>
-    private static string TextOf(byte[] content)
-    {
-        if (content.Length > 4 && content[0] == 'P' && content[1] == 'K' && content[2] == 3 && content[3] == 4)
-        {
-            try
-            {
-                using var archive = new ZipArchive(new MemoryStream(content));
-                var text = new StringBuilder();
-                foreach (ZipArchiveEntry entry in archive.Entries.Where(entry => entry.FullName.EndsWith(".xml")))
-                {
-                    using var reader = new StreamReader(entry.Open());
-                    string xml = ParagraphEnd.Replace(reader.ReadToEnd(), " ");
-                    text.Append(WebUtility.HtmlDecode(Tag.Replace(xml, ""))).Append(' ');
-                }
-                return text.ToString();
-            }
-            catch (InvalidDataException)
-            {
-                // Not a zip archive after all: scanned as plain bytes below.
-            }
-        }
-        return Encoding.UTF8.GetString(content);
     }
 
     private static bool IsBlocked(string filename)

@@ -1,9 +1,8 @@
-// Stand-in for the CaldeDor server's transfer upload and download: the Outlook add-in sends a
-// transfer's metadata (SEND_OUTLOOK_TRANSFER, JSON) and then each file (SENDFILE, multipart form
-// with transferId, index, size and file); the transfer is complete, with a conversation id and a
-// download link, once all its files are in. DOWNLOAD serves the stored files back.
+// Stand-in for the CaldeDor server's transfer upload: the Outlook add-in sends a transfer's
+// metadata (SEND_OUTLOOK_TRANSFER, JSON) and then each file (SENDFILE, multipart form with
+// transferId, index, size and file); the transfer is complete, with a conversation id, once all its
+// files are in.
 // Stored under <data>/uploads/<transferId>/: metadata.json, files/<index> (+ .name), complete.json.
-using System.Net;
 using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
@@ -19,16 +18,12 @@ public static class UploadEndpoints
     private sealed class Completion
     {
         public string ConversationId { get; set; }
-        public DateTime CompletedUtc { get; set; }
-        public Dictionary<string, int> Downloads { get; set; } = new Dictionary<string, int>();
     }
 
     public static void MapUploadEndpoints(this WebApplication app)
     {
         app.MapPost("/CaldeDor/api/outlook/transfer", ReceiveMetadata);
         app.MapPost("/CaldeDor/api/outlook/transfer/file", ReceiveFile);
-        app.MapGet("/CaldeDor/api/download/{transferId}", ListFiles);
-        app.MapGet("/CaldeDor/api/download/{transferId}/{index:int}", DownloadFile);
     }
 
     private static async Task<IResult> ReceiveMetadata(HttpRequest request)
@@ -60,7 +55,7 @@ public static class UploadEndpoints
 
         lock (CompletionLock)
         {
-            return fileCount == 0 ? Complete(transferId, metadata, request) : StandInConfig.Success();
+            return fileCount == 0 ? Complete(transferId, metadata) : StandInConfig.Success();
         }
     }
 
@@ -117,86 +112,21 @@ public static class UploadEndpoints
         lock (CompletionLock)
         {
             bool allFilesIn = Directory.GetFiles(filesFolder, "*.name").Length == fileCount;
-            return allFilesIn ? Complete(transferId, metadata, request) : StandInConfig.Success();
+            return allFilesIn ? Complete(transferId, metadata) : StandInConfig.Success();
         }
     }
 
-    private static IResult ListFiles(string transferId, HttpRequest request)
-    {
-        IResult refused = CheckAvailable(transferId, request, out _);
-        if (refused != null) return refused;
-
-        string[] names = FileNames(transferId);
-        if (names.Length == 1) return DownloadFile(transferId, 0, request);
-
-        var page = new StringBuilder("<html><body><ul>");
-        for (int i = 0; i < names.Length; i++)
-        {
-            page.Append($"<li><a href=\"{transferId}/{i}{request.QueryString}\">{WebUtility.HtmlEncode(names[i])}</a></li>");
-        }
-        return Results.Content(page.Append("</ul></body></html>").ToString(), "text/html");
-    }
-
-    private static IResult DownloadFile(string transferId, int index, HttpRequest request)
-    {
-        IResult refused = CheckAvailable(transferId, request, out Dictionary<string, string> metadata);
-        if (refused != null) return refused;
-
-        string[] names = FileNames(transferId);
-        if (index < 0 || index >= names.Length) return Results.NotFound();
-
-        string completionPath = Path.Combine(TransferFolder(transferId), "complete.json");
-        lock (CompletionLock)
-        {
-            var completion = JsonSerializer.Deserialize<Completion>(File.ReadAllText(completionPath));
-            int downloads = completion.Downloads.GetValueOrDefault(index.ToString());
-            if (int.TryParse(metadata.GetValueOrDefault("downloadLoadable_value"), out int maxDownloads) && downloads >= maxDownloads)
-            {
-                return Refused("The file has been downloaded the maximum number of times.", StatusCodes.Status410Gone);
-            }
-            completion.Downloads[index.ToString()] = downloads + 1;
-            File.WriteAllText(completionPath, JsonSerializer.Serialize(completion));
-        }
-        return Results.File(Path.Combine(TransferFolder(transferId), "files", index.ToString()), "application/octet-stream", names[index]);
-    }
-
-    /// <summary>
-    /// A transfer can be downloaded once complete, until its storage days are over, with the
-    /// password when password verification was chosen.
-    /// </summary>
-    private static IResult CheckAvailable(string transferId, HttpRequest request, out Dictionary<string, string> metadata)
-    {
-        metadata = TransferIdPattern.IsMatch(transferId) ? ReadMetadata(transferId) : null;
-        string completionPath = metadata == null ? null : Path.Combine(TransferFolder(transferId), "complete.json");
-        if (completionPath == null || !File.Exists(completionPath)) return Results.NotFound();
-
-        var completion = JsonSerializer.Deserialize<Completion>(File.ReadAllText(completionPath));
-        if (int.TryParse(metadata.GetValueOrDefault("storeDays_value"), out int days) && completion.CompletedUtc.AddDays(days) < DateTime.UtcNow)
-        {
-            return Refused("The transfer has expired.", StatusCodes.Status410Gone);
-        }
-
-        bool passwordChosen = metadata.GetValueOrDefault("verificationMethod1") == "PASSWORD" || metadata.GetValueOrDefault("verificationMethod2") == "PASSWORD";
-        if (passwordChosen && request.Query["password"].ToString() != (metadata.GetValueOrDefault("password") ?? ""))
-        {
-            return Refused("The password is not correct.", StatusCodes.Status401Unauthorized);
-        }
-        return null;
-    }
-
-    private static IResult Complete(string transferId, Dictionary<string, string> metadata, HttpRequest request)
+    private static IResult Complete(string transferId, Dictionary<string, string> metadata)
     {
         string conversationId = metadata.GetValueOrDefault("conversationId");
         var completion = new Completion
         {
-            ConversationId = string.IsNullOrEmpty(conversationId) ? Guid.NewGuid().ToString("N") : conversationId,
-            CompletedUtc = DateTime.UtcNow
+            ConversationId = string.IsNullOrEmpty(conversationId) ? Guid.NewGuid().ToString("N") : conversationId
         };
         File.WriteAllText(Path.Combine(TransferFolder(transferId), "complete.json"), JsonSerializer.Serialize(completion));
         StandInStore.MarkTransferIdUsed(transferId);
 
-        string downloadLink = $"https://{request.Host}/CaldeDor/api/download/{transferId}";
-        return StandInConfig.Success(new { conversationId = completion.ConversationId, downloadLink });
+        return StandInConfig.Success(new { conversationId = completion.ConversationId });
     }
 
     private static bool ContainsVirus(string path)
@@ -223,23 +153,13 @@ public static class UploadEndpoints
         return File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : null;
     }
 
-    private static string[] FileNames(string transferId)
-    {
-        string filesFolder = Path.Combine(TransferFolder(transferId), "files");
-        if (!Directory.Exists(filesFolder)) return Array.Empty<string>();
-        return Directory.GetFiles(filesFolder, "*.name")
-            .OrderBy(path => int.Parse(Path.GetFileNameWithoutExtension(path)))
-            .Select(File.ReadAllText)
-            .ToArray();
-    }
-
     private static string TransferFolder(string transferId)
     {
         return Path.Combine(StandInStore.DataDir, "uploads", transferId);
     }
 
-    private static IResult Refused(string message, int statusCode = StatusCodes.Status400BadRequest)
+    private static IResult Refused(string message)
     {
-        return StandInConfig.Failure(message, statusCode);
+        return StandInConfig.Failure(message);
     }
 }

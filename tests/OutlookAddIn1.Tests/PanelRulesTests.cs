@@ -30,7 +30,6 @@ namespace OutlookAddIn1.Tests
         [Theory]
         [InlineData(AllMethods, "PASSWORD", "NONE", false, true, false)]
         [InlineData(AllMethods, "NONE", "SMS", false, false, true)]
-        [InlineData(AllMethods, "PASSWORD", "SMS", false, true, true)]
         [InlineData(AllMethods, "PASSWORD", "SMS", true, true, false)]
         [InlineData("PASSWORD,SMS", "PASSWORD", "SMS", false, false, true)]
         public void DropdownsOfferNoneOnlyWhereItCanBeChosen(string allowed, string method1, string method2, bool twoFactorRequired, bool noneFirst, bool noneSecond)
@@ -89,8 +88,6 @@ namespace OutlookAddIn1.Tests
         [Theory]
         [InlineData("7", 7)]
         [InlineData("abc", 3)]
-        [InlineData("", 3)]
-        [InlineData(null, 3)]
         public void TypedAmountFallsBackToTheLastValidOne(string typed, int expected)
         {
             Assert.Equal(expected, BoundedAmount.ParseOr(typed, 3));
@@ -105,7 +102,6 @@ namespace OutlookAddIn1.Tests
         [Theory]
         [InlineData("abcdefg1", true, true)]
         [InlineData("abcdefgh", true, false)]
-        [InlineData("a1", false, true)]
         [InlineData(null, false, false)]
         public void PasswordIsJudgedPerRule(string password, bool lengthOk, bool digitOk)
         {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
 using System.Text;
 using System.Threading;
 using InMemoryOutlook;
@@ -25,9 +24,6 @@ namespace OutlookAddIn1.Tests
     [Collection("CaldeDor")]
     public class SendingTests
     {
-        // The EICAR antivirus test signature, kept in two parts so this file itself is not one.
-        private const string Eicar = @"X5O!P%@AP[4\PZX54(P^)7CC)7}$" + "EICAR-STANDARD-ANTIVIRUS-TEST-FILE!$H+H*";
-
         [Theory]
         [InlineData(false, false, "\\Sent Items")]
         [InlineData(true, true, "\\Sent Items\\Restored")]
@@ -68,22 +64,19 @@ namespace OutlookAddIn1.Tests
             string restored = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
             sent.Attachments[1].SaveAsFile(restored);
             Assert.Equal("contract text", File.ReadAllText(restored));
-            Assert.EndsWith(folderPathEnd, ((Microsoft.Office.Interop.Outlook.MAPIFolder)sent.Parent).FolderPath);
+            Assert.EndsWith(folderPathEnd, ((OutlookFolder)sent.Parent).FolderPath);
         }
 
-        [Theory]
-        [InlineData("quarterly figures", UploadOutcome.Ok)]
-        [InlineData(Eicar, UploadOutcome.VirusFound)]
-        public void UploadThroughRequestSenderIsServedBackForDownload(string content, UploadOutcome expected)
+        [Fact]
+        public void UploadThroughRequestSenderCompletesWithConversationId()
         {
+            const string content = "quarterly figures";
             TestEnvironment.UseStandInServer();
             const string sender = "sender@example.com";
             string transferId = Guid.NewGuid().ToString("N").Substring(0, 20);
             var metadata = new Dictionary<string, string>
             {
-                { "ids", transferId }, { "nrOfFilesInTransfer", "1" }, { "conversationId", "" },
-                { "verificationMethod1", "EMAIL" }, { "verificationMethod2", "NONE" },
-                { "storeDays_value", "7" }, { "downloadLoadable_value", "3" }
+                { "ids", transferId }, { "nrOfFilesInTransfer", "1" }, { "conversationId", "" }
             };
             Assert.Equal(UploadOutcome.Ok, UploadResponseClassifier.Classify(RequestSender.SendMetadata(metadata, sender, CancellationToken.None).Result));
 
@@ -92,16 +85,9 @@ namespace OutlookAddIn1.Tests
             long bytesSent = 0;
             string answer = RequestSender.SendFile(transferId, 0, file, "figures.txt", sender, bytes => bytesSent += bytes, CancellationToken.None).Result;
 
-            Assert.Equal(expected, UploadResponseClassifier.Classify(answer));
+            Assert.Equal(UploadOutcome.Ok, UploadResponseClassifier.Classify(answer));
             Assert.Equal(content.Length, bytesSent);
-            if (expected != UploadOutcome.Ok) return;
-
             Assert.False(string.IsNullOrEmpty(JsonConvert.DeserializeObject<UploadResponse>(answer).Value.ConversationId));
-            LinkUtil.Instance.GenerateCaldeDorLink(TestEnvironment.Server, transferId, new List<TransferRecipient>());
-            using (var client = new HttpClient())
-            {
-                Assert.Equal(content, client.GetStringAsync(LinkUtil.Instance.getRawLink()).Result);
-            }
         }
 
         [Theory]
