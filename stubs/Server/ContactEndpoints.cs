@@ -1,6 +1,7 @@
-// Stand-in for the CaldeDor transfer server's people: invites (the sender's device key checked, the
-// invitees recorded in invites.json), address book entries per sender (addressbook.json), whether the
-// recipients can use the shared access code (they have been invited), and mobile number validation.
+// Stand-in for the CaldeDor transfer server's people: invites (the sender's device key checked as for
+// every request, the invitees recorded in invites.json), address book entries per sender
+// (addressbook.json), whether the recipients can use the shared access code (they have been
+// invited), and mobile number validation.
 using System.Text.RegularExpressions;
 
 internal static class ContactEndpoints
@@ -40,15 +41,12 @@ internal static class ContactEndpoints
     {
         string language = StandInConfig.Language(request);
         InviteRequest body = await StandInConfig.ReadBody<InviteRequest>(request);
-        if (body?.Sender == null) return StandInConfig.Failure(StandInConfig.Message(language, "invalidRequest"));
+        if (body?.Sender?.EmailAddress == null) return StandInConfig.Failure(StandInConfig.Message(language, "invalidRequest"));
 
-        IResult refused = StandInConfig.CheckCompanyKey(body.ApiKey, language);
+        IResult refused = StandInConfig.CheckCompanyKey(body.ApiKey, language)
+            ?? StandInConfig.CheckDeviceKey(body.DeviceApiKey, body.Sender.EmailAddress, language);
         if (refused != null) return refused;
-        string owner = StandInStore.SenderForDeviceKey(body.DeviceApiKey);
-        if (owner == null || !owner.Equals(body.Sender.EmailAddress, StringComparison.OrdinalIgnoreCase))
-        {
-            return StandInConfig.Failure(StandInConfig.Message(language, "invalidDeviceKey"), StatusCodes.Status401Unauthorized, "DEVICE_API_KEY_INVALID");
-        }
+        string owner = body.Sender.EmailAddress.ToLowerInvariant();
 
         List<string> invitees = (body.Invitees ?? new List<string>()).Select(invitee => invitee?.Trim()).ToList();
         if (invitees.Count == 0) return StandInConfig.Failure(StandInConfig.Message(language, "noInvitees"), StatusCodes.Status200OK);

@@ -65,14 +65,16 @@ internal static class StandInConfig
     public static IResult CheckKeys(HttpRequest request, string language, bool deviceKeyRequired = false)
     {
         IResult refused = CheckCompanyKey(request.Headers["FC-API-Key"], language);
-        if (refused != null) return refused;
+        return refused ?? CheckDeviceKey(request.Headers["FC-Device-API-Key"], request.Headers["FC-Sender"], language, deviceKeyRequired);
+    }
 
-        string deviceApiKey = request.Headers["FC-Device-API-Key"];
+    public static IResult CheckDeviceKey(string deviceApiKey, string sender, string language, bool deviceKeyRequired = false)
+    {
         bool mandatory = deviceKeyRequired || (bool)Settings["pluginSettings"]["registrationMandatory"];
         if (string.IsNullOrEmpty(deviceApiKey) && !mandatory) return null;
 
         string owner = StandInStore.SenderForDeviceKey(deviceApiKey);
-        if (owner == null || !owner.Equals(request.Headers["FC-Sender"], StringComparison.OrdinalIgnoreCase))
+        if (owner == null || !owner.Equals(sender, StringComparison.OrdinalIgnoreCase))
         {
             return Failure(Message(language, "invalidDeviceKey"), StatusCodes.Status401Unauthorized, "DEVICE_API_KEY_INVALID");
         }

@@ -103,9 +103,9 @@ namespace OutlookAddIn1.Tests
         }
 
         [Fact]
-        public async Task SendInvites_TwoAddresses_Accepted()
+        public async Task SendInvites_UnregisteredSender_TwoAddressesAccepted()
         {
-            Sender.Sender.Instance.SetEmailAddres(await RegisterNewSender());
+            Sender.Sender.Instance.SetEmailAddres(NewAddress());
 
             var result = await APIManager.SendInvites(new List<string> { NewAddress(), NewAddress() });
 
