@@ -73,9 +73,9 @@ namespace OutlookAddIn1
             Explorer ex = Globals.CaldeDor.Application.ActiveExplorer();
             Console.WriteLine(ex.CurrentFolder.Name);
             var name = ex.CurrentFolder.Name;
-            // Outside a folder named exactly "Drafts", only a ribbon press keeps the panel up; an
-            // inline-message press alone is not enough there.
-            if (!name.Equals("Drafts") && !RibbonPressed)
+            // Outside the Drafts folder (named in Outlook's language), only a ribbon press keeps the
+            // panel up; an inline-message press alone is not enough there.
+            if (!name.Equals(Globals.CaldeDor.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts).Name) && !RibbonPressed)
             {
                 Hide();
                 return;

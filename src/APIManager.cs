@@ -34,7 +34,7 @@ namespace OutlookAddIn1
         public static Dispatcher currentDisPatcher;
         static APIManager()
         {
-            httpClient = new HttpClient();
+            httpClient = new HttpClient(new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate });
             currentDisPatcher = CaldeDor.currentDisPatcher;
             SetLang(GetLangCode());
         }
@@ -250,11 +250,12 @@ namespace OutlookAddIn1
 
             foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in attachments)
             {
+                string temporaryCopiedFileLocation = null;
                 try
                 {
                     using (var multipartFormContent = new MultipartFormDataContent())
                     {
-                        FileManager.GetScannedAttachement(attachment, out string temporaryCopiedFileLocation, out StreamContent fileStreamContent);
+                        FileManager.GetScannedAttachement(attachment, out temporaryCopiedFileLocation, out StreamContent fileStreamContent);
 
                         multipartFormContent.Headers.Add("FC-API-Key", Config.Instance.APIKey);
                         multipartFormContent.Headers.Add("FC-Device-API-Key", Config.GetUserApiKeyForSender(emailAddres));
@@ -279,6 +280,10 @@ namespace OutlookAddIn1
                 catch (Exception ex)
                 {
                     OutlookAddIn1.Utilities.EventLogger.LogError("DLP: Failed to scan attachments: " + ex.Message, "");
+                    if (temporaryCopiedFileLocation != null)
+                    {
+                        File.Delete(temporaryCopiedFileLocation);
+                    }
                 }
             }
 
@@ -542,7 +547,7 @@ namespace OutlookAddIn1
                 request.Headers.Add("FC-API-Key", Config.Instance.APIKey);
                 request.Headers.Add("FC-Sender", senderMailAddress);
                 request.Headers.Add("FC-Device-API-Key", Config.GetUserApiKeyForSender(senderMailAddress));
-                request.Headers.Add("Accept-Encoding", "gzip, deflate, br");
+                request.Headers.Add("Accept-Encoding", "gzip, deflate");
                 request.Headers.Add("Connection", "keep-alive");
 
                 var response = await httpClient.SendAsync(request);

@@ -215,6 +215,7 @@ namespace OutlookAddIn1
             catch (Exception e)
             {
                 EventLogger.LogError($"An exception occurred while sending message: {e.Message}\n{e.StackTrace}\n", "");
+                WPFDialogManager.SetDialog(Text.error, PathErrorData, Text.errorSendingFailed, new VersionNumberProvider().GetVersion(), Visibility.Collapsed, Text.ok, Constants.RED, "", Visibility.Collapsed);
             }
             finally
             {
@@ -242,6 +243,7 @@ namespace OutlookAddIn1
             catch (Exception e)
             {
                 EventLogger.LogError("Exception at mailprocessor. " + e.Message + "\n" + e.StackTrace + "\n", "");
+                throw;
             }
             EventLogger.LogDebug("SuccessFully removed Attachments", "");
         }
@@ -276,6 +278,7 @@ namespace OutlookAddIn1
                 catch (Exception e2)
                 {
                     EventLogger.LogError("Tried to re-send MailItem, but failed: " + e2.Message + "\n" + e2.StackTrace + "\n", "");
+                    throw;
                 }
             }
             FileUtilities.CleanUpTempFiles();

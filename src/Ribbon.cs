@@ -220,9 +220,9 @@ namespace OutlookAddIn1
                         try
                         {
                             var fileInfo = new FileInfo(file);
-                            if (!IsSymbolicLinkAttachment(fileInfo.Length))
+                            if (caldeDorMailItem == null || !IsSymbolicLinkAttachment(fileInfo.Length))
                             {                       
-                                if (caldeDorMailItem.MailItem != null)
+                                if (caldeDorMailItem?.MailItem != null)
                                 {
                                     attach.Add(file, OlAttachmentType.olByValue, 1, fileInfo.Name);
                                     bigAttach = false;
@@ -230,6 +230,7 @@ namespace OutlookAddIn1
                                 else if (appointmentItem != null)
                                 {
                                     appointmentItem.Attachments.Add(file, null, 1, fileInfo.Name);
+                                    bigAttach = false;
                                 }
                             }
                         }
@@ -240,24 +241,24 @@ namespace OutlookAddIn1
                             {
                                 Marshal.ReleaseComObject(attach);
                             }
-                            if (caldeDorMailItem.MailItem != null)
+                            if (caldeDorMailItem?.MailItem != null)
                             {
                                 Marshal.ReleaseComObject(caldeDorMailItem.MailItem);
                             }
-                            if (inspector != null)
+                            if (caldeDorMailItem != null && inspector != null)
                             {
                                 caldeDorMailItem.MailItem = inspector.CurrentItem as MailItem;
                             }
-                            else if (explorer != null)
+                            else if (caldeDorMailItem != null && explorer != null)
                             {
                                 caldeDorMailItem.MailItem = explorer.ActiveInlineResponse as MailItem;
                             }
-                            if (caldeDorMailItem.MailItem != null)
+                            if (caldeDorMailItem?.MailItem != null)
                             {
                                 attach = caldeDorMailItem.MailItem.Attachments;
                             }
                         }
-                        if (bigAttach)
+                        if (bigAttach && caldeDorMailItem != null)
                         {
                             string dirName = FileLocations.FC_FOLDER;
                             string dummyFile = dirName + RandomGenerator.RandomFileName();

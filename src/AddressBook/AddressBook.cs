@@ -72,7 +72,7 @@ namespace OutlookAddIn1.AddressBook
                 if (null != result && result.Success)
                 {
                     contact = ToContact(mailAddress, result.Value);
-                    addressBookDictionary.Add(mailAddress, contact);
+                    addressBookDictionary[mailAddress] = contact;
                     SaveLocalAddressBook();
                 }
             }

@@ -80,7 +80,7 @@ namespace OutlookAddIn1.Api
                 if (pass)
                 {
 
-                    currentDisPatcher.BeginInvoke(new Action(() =>
+                    currentDisPatcher.Invoke(new Action(() =>
                     {
                         
                         sender = Sender.Sender.Instance.GetEmailAddres() + "|" + senderMobileNumber.SenderMobileNumber();
@@ -157,6 +157,7 @@ namespace OutlookAddIn1.Api
             catch (Exception e)
             {
                 EventLogger.LogError($"Failed to create encrypted metadata: {e.Message}\n{e.StackTrace}\n{e.InnerException}", this.transferId);
+                throw;
             }
             EventLogger.LogDebug($"Constructed Encrypted Metadata.", "");
             return metadata;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Windows.Threading;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using OutlookAddIn1.Api;
@@ -88,12 +87,6 @@ namespace OutlookAddIn1.Attachment
                     return Result<TransferModel>.Error(validateResult.ErrorMessage);
                 }
                 cancellationToken.ThrowIfCancellationRequested();
-
-                if (MetadataCreator.currentDisPatcher != null)
-                {
-                    // With SMS verification the sender is added to the metadata on the dispatcher.
-                    await MetadataCreator.currentDisPatcher.InvokeAsync(() => { }, DispatcherPriority.Loaded);
-                }
 
                 progress.Report(ProgressModel.Start());
 

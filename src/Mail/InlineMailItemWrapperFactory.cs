@@ -11,7 +11,7 @@ namespace OutlookAddIn1.Mail
     {
         public override CaldeDorMailItem CreateCaldeDorMailItemWrapper(Microsoft.Office.Interop.Outlook.MailItem item, Ribbon ribbon, string id, Microsoft.Office.Interop.Outlook.Explorer explorer)
         {
-            InlineMailItemWrapper mailItem = new InlineMailItemWrapper(item, new Ribbon(), id, explorer);
+            InlineMailItemWrapper mailItem = new InlineMailItemWrapper(item, ribbon ?? new Ribbon(), id, explorer);
             mailItem.AddEventHandlers();
             mailItem.ApplySavedSettings();
             mailItem.Ribbon.RegisterObserver(mailItem);

@@ -41,11 +41,13 @@ namespace OutlookAddIn1.Recipient
         public TransferRecipient(string mailAddress)
         {
             MailAddress = mailAddress;
+            Domain = mailAddress?.Substring(mailAddress.IndexOf('@') + 1);
         }
 
         public TransferRecipient(string mailAddress, string mobileNumber)
         {
             MailAddress = mailAddress;
+            Domain = mailAddress?.Substring(mailAddress.IndexOf('@') + 1);
             MobileNumber = mobileNumber;
         }
 

@@ -415,11 +415,12 @@ namespace OutlookAddIn1.UserControls
         }
 
         /// <summary>
-        /// Subscribes the countdown handler to the timer; CheckConnection calls it right after
+        /// Subscribes the countdown handler to the timer once; CheckConnection calls it right after
         /// enabling the timer.
         /// </summary>
         private void StartCountDown()
         {
+            ConnectionCheckTimer.Elapsed -= new ElapsedEventHandler(RetryConnectingWithCaldeDor);
             ConnectionCheckTimer.Elapsed += new ElapsedEventHandler(RetryConnectingWithCaldeDor);
         }
 
@@ -489,6 +490,12 @@ namespace OutlookAddIn1.UserControls
                 if (fromInvite)
                 {
                     NavigateToInvite(true);
+                    return;
+                }
+                // Without an inspector there is no item to wrap, so the panel is configured for none.
+                if (inspector == null)
+                {
+                    Configure(null);
                     return;
                 }
 
@@ -985,7 +992,7 @@ namespace OutlookAddIn1.UserControls
 
             var number = await GetActiveUserMobileNumberFromAddressBook(senderMailAddress);
 
-            if ((CaldeDorMailItem == null) && (number == null) && CaldeDor.AllowedVerifications.Contains("SMS"))
+            if ((CaldeDorMailItem == null) && (number == null) && CaldeDor.AllowedVerifications != null && CaldeDor.AllowedVerifications.Contains("SMS"))
             {
                 BackArrowButton.Visibility = Visibility.Collapsed;
                 InviteIcon.Visibility = Visibility.Hidden;
@@ -1080,7 +1087,10 @@ namespace OutlookAddIn1.UserControls
             DeviceRegistrationPage.DeviceCodeInfoText.Text = Text.DeviceCodeInfo;
 
             InvitePage.InviteEmailHintText.Text = Text.Email;
-            DeviceRegistrationPage.RegisterButton.Content = Text.RegisterDevice;
+            if (!CaldeDor.RegisterButtonPressed)
+            {
+                DeviceRegistrationPage.RegisterButton.Content = Text.RegisterDevice;
+            }
             DeviceRegistrationPage.RegistrationMandatoryText.Text = Text.RegistrationMandatory;
 
             SenderMobilePhoneNumberPage.Language_Floating_Hinttext.Text = Text.Language;

@@ -14,8 +14,11 @@ X509Certificate2 certificate = X509CertificateLoader.LoadPkcs12FromFile(Path.Com
 
 builder.WebHost.UseUrls(Environment.GetEnvironmentVariable("CALDEDOR_STANDIN_URL") ?? "https://127.0.0.1:5443");
 builder.WebHost.ConfigureKestrel(kestrel => kestrel.ConfigureHttpsDefaults(https => https.ServerCertificate = certificate));
+// Answers are compressed when the request asks for it, as the transfer server does.
+builder.Services.AddResponseCompression(compression => compression.EnableForHttps = true);
 
 var app = builder.Build();
+app.UseResponseCompression();
 
 app.MapDeviceEndpoints();
 app.MapSettingsEndpoints();

@@ -95,6 +95,12 @@ namespace OutlookAddIn1.UserControls.Components
                 RightPanelUserControl.ShowStartPageAfterDelay();
                 ((ADXOlRightPanel)AddinExpress.OL.ADXOlFormsManager.CurrentInstance.Items[0].GetCurrentForm()).CloseButtonPressed = true;
             }
+            else
+            {
+                InviteEmailErrorText.Text = Properties.Text.errorSendingFailed;
+                InviteEmailErrorText.Visibility = Visibility.Visible;
+                InviteSendButton.IsEnabled = true;
+            }
         }
 
         private void AddInviteRecipientToStackPanel()

@@ -26,7 +26,7 @@ namespace OutlookAddIn1.View.V6Dialogs.UserControls
         {
             ADXTopbar adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetCurrentForm();
             CaldeDorStatus_tb.Text = Text.SendWithCaldeDor;
-            if (adxTopbar == null)
+            if (adxTopbar == null && fMailItem != null)
             {
                 adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetForm(fMailItem.MailItem.GetInspector);
                 CaldeDorMailItem = fMailItem;
