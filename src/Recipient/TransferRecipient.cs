@@ -12,7 +12,7 @@ namespace OutlookAddIn1.Recipient
         /// <summary>
         /// Recipient mail domain.
         /// </summary>
-        public string Domain { get; private set; }
+        public string Domain => MailAddress?.Substring(MailAddress.IndexOf('@') + 1);
         /// <summary>
         /// Recipient mobile number.
         /// </summary>
@@ -41,13 +41,11 @@ namespace OutlookAddIn1.Recipient
         public TransferRecipient(string mailAddress)
         {
             MailAddress = mailAddress;
-            Domain = mailAddress?.Substring(mailAddress.IndexOf('@') + 1);
         }
 
         public TransferRecipient(string mailAddress, string mobileNumber)
         {
             MailAddress = mailAddress;
-            Domain = mailAddress?.Substring(mailAddress.IndexOf('@') + 1);
             MobileNumber = mobileNumber;
         }
 
