@@ -51,11 +51,9 @@ namespace OutlookAddIn1
             try
             {
                 OutlookAddIn1.Utilities.EventLogger.LogInfo("User has no UserAPIKey registered in the registry. Starting registration process.\n", "");
-                var https = "https://";
-                string uri = https + Config.Instance.Server + "/CaldeDor/api/user/devices/register";
+                string uri = "https://" + Config.Instance.Server + "/CaldeDor/api/user/devices/register";
 
 
-                var apiKey = Config.Instance.APIKey;
                 var payload = new Dictionary<string, string>
                 {
                     { "name", emailAddres },
@@ -94,33 +92,29 @@ namespace OutlookAddIn1
             }
         }
 
-        public static async Task<string> VerifyDeviceKey(string mailAddress, string _dvc)
+        public static async Task<string> VerifyDeviceKey(string mailAddress, string deviceKey)
         {
-            string dvcWhiteSpace = "";
+            string verificationCode = "";
             VerifyDeviceKey result = null;
             try
             {
-                dvcWhiteSpace = Regex.Replace(_dvc, @"\s+", "").Remove(0, 3);
+                verificationCode = Regex.Replace(deviceKey, @"\s+", "").Remove(0, 3);
             }
             catch
             {
                 return Text.DeviceKeyEmpty;
             }
-            if (!String.IsNullOrEmpty(dvcWhiteSpace))
+            if (!String.IsNullOrEmpty(verificationCode))
             {
 
-                var https = "https://";
-                string uri = https + Config.Instance.Server + "/CaldeDor/api/user/devices/verify";
-
-                var id = mailAddress;
-                var apiKey = Config.Instance.APIKey;
+                string uri = "https://" + Config.Instance.Server + "/CaldeDor/api/user/devices/verify";
 
 
 
                 var payload = new Dictionary<string, string>
                  {
-                 { "emailAddress", id },
-                 { "verificationCode", dvcWhiteSpace }
+                 { "emailAddress", mailAddress },
+                 { "verificationCode", verificationCode }
                  };
 
 
@@ -148,21 +142,20 @@ namespace OutlookAddIn1
                         return result.ErrorMessage;
                     }
 
-                    var res = responseBody.Split(',');
-                    foreach (string li in res)
+                    var parts = responseBody.Split(',');
+                    foreach (string part in parts)
                     {
-                        if (li.Contains("value"))
+                        if (part.Contains("value"))
                         {
-                            var value = li.Split(':');
-                            var length = value.Length;
-                            UserRegistrationController.UserApiKey = value[length - 1];
+                            var keyAndValue = part.Split(':');
+                            UserRegistrationController.UserApiKey = keyAndValue[keyAndValue.Length - 1];
                             StringBuilder apiKeyString = new StringBuilder();
 
-                            foreach (var charContainer in UserRegistrationController.UserApiKey)
+                            foreach (var character in UserRegistrationController.UserApiKey)
                             {
-                                if (!charContainer.Equals('\"'))
+                                if (!character.Equals('\"'))
                                 {
-                                    apiKeyString.Append(charContainer);
+                                    apiKeyString.Append(character);
                                 }
                             }
                             UserRegistrationController.UserApiKey = apiKeyString.ToString();
@@ -190,11 +183,7 @@ namespace OutlookAddIn1
 
         public static async Task<string> GetLatestPluginVersion()
         {
-            var url = Constants.UPDATE_URL;
-
-            var response = await httpClient.GetStringAsync(url);
-
-            return response;
+            return await httpClient.GetStringAsync(Constants.UPDATE_URL);
         }
 
         public static async Task<TypedApiResult<BusinessRulesScanResult>> ScanText(string mailSubject, string mailBody, string senderEmailAddres)
@@ -222,9 +211,9 @@ namespace OutlookAddIn1
                 httpContent.Headers.Add("FC-Sender", senderEmailAddres);
                 httpContent.Headers.Add("FC-Device-API-Key", Config.GetUserApiKeyForSender(senderEmailAddres));
 
-                var httpClient = new HttpClient();
+                var client = new HttpClient();
 
-                HttpResponseMessage response = await httpClient.PostAsync(uri, httpContent).ConfigureAwait(false);
+                HttpResponseMessage response = await client.PostAsync(uri, httpContent).ConfigureAwait(false);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -322,9 +311,8 @@ namespace OutlookAddIn1
 
                 var response = await httpClient.PostAsync(uri, httpContent).ConfigureAwait(false);
 
-                // Get the ID from response
-                var idInviteJson = await response.Content.ReadAsStringAsync();
-                var inviteResult = JsonConvert.DeserializeObject<VerificationOptionsResult>(idInviteJson);
+                var responseBody = await response.Content.ReadAsStringAsync();
+                var inviteResult = JsonConvert.DeserializeObject<VerificationOptionsResult>(responseBody);
 
                 if (!response.IsSuccessStatusCode)
                 {
@@ -512,14 +500,14 @@ namespace OutlookAddIn1
 
                 var uri = EndpointMapper.GetEndPointAddress(EndPoint.GET_VERIFICATION_SETTINGS);
 
-                var current = new Dictionary<string, string>
+                var payload = new Dictionary<string, string>
                 {
                     { "apiKey", Config.Instance.APIKey },
                     { "lang", lang }
                 };
 
 
-                var httpContent = new StringContent(JsonConvert.SerializeObject(current),
+                var httpContent = new StringContent(JsonConvert.SerializeObject(payload),
                 Encoding.UTF8,
                 "application/json");
 
@@ -591,12 +579,7 @@ namespace OutlookAddIn1
 
                 var response = await httpClient.SendAsync(request);
 
-                if (response.StatusCode.Equals(HttpStatusCode.OK))
-                {
-                    return true;
-                }
-
-                return false;
+                return response.StatusCode == HttpStatusCode.OK;
             }
             catch (Exception ex)
             {
@@ -641,7 +624,7 @@ namespace OutlookAddIn1
                 request.Headers.Add("FC-Sender", senderEmailAddress);
                 request.Content = httpContent;
 
-                var response = await httpClient.SendAsync(request);
+                await httpClient.SendAsync(request);
             }
             catch (Exception ex)
             {
@@ -757,11 +740,11 @@ namespace OutlookAddIn1
 
         }
 
-        public static async Task<bool> GetSharedAccessCodeAvailability(MailItem fMailItem)
+        public static async Task<bool> GetSharedAccessCodeAvailability(MailItem mailItem)
         {
             List<string> recipients = new List<string>();
 
-            foreach (Microsoft.Office.Interop.Outlook.Recipient recipient in fMailItem.Recipients)
+            foreach (Microsoft.Office.Interop.Outlook.Recipient recipient in mailItem.Recipients)
             {
                 recipients.Add(MailUtil.GetRecipientSMTPAddress(recipient));
             }
@@ -772,7 +755,7 @@ namespace OutlookAddIn1
 
                 var payload = new Dictionary<string, Object>
                 {
-                    {"senderEmailAddress", MailUtil.GetSenderSMTPAddress(fMailItem) },
+                    {"senderEmailAddress", MailUtil.GetSenderSMTPAddress(mailItem) },
                     {"recipients", recipients}
                 };
 
