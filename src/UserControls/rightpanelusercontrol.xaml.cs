@@ -59,7 +59,7 @@ namespace OutlookAddIn1.UserControls
         /// reconnect RestartCaldeDorAsync can return to the invite page instead of configuring a
         /// mail item.
         /// </summary>
-        private bool fromInvite = false;
+        private bool inviteFromRibbon = false;
         /// <summary>
         /// Countdown value shown in CheckConnectionTB; CheckConnection sets it to 10 and
         /// RetryConnectingWithCaldeDor lowers it by one per tick.
@@ -76,7 +76,7 @@ namespace OutlookAddIn1.UserControls
         /// Number of countdowns that have reached zero; it picks the length of the next countdown
         /// (20, 20, then 30 from the third on).
         /// </summary>
-        private int RetryCounterTimer = 0;
+        private int retryCount = 0;
 
         public CaldeDorMailItem CaldeDorMailItem { get; set; }
 
@@ -194,7 +194,7 @@ namespace OutlookAddIn1.UserControls
                     if (HasSelectionMenu())
                     {
                         HomePage.Visibility = Visibility.Hidden;
-                        InviteIcon.Visibility = Visibility.Hidden;
+                        InviteButton.Visibility = Visibility.Hidden;
                         SelectionPage.Visibility = Visibility.Visible;
                     }
                     else
@@ -331,7 +331,7 @@ namespace OutlookAddIn1.UserControls
             if (from == SelectionPage && to != DeviceRegistrationPage)
             {
                 BackArrowButton.Visibility = Visibility.Visible;
-                InviteButton.Visibility = Visibility.Hidden;
+                InviteIcon.Visibility = Visibility.Hidden;
                 SettingsButton.Visibility = Visibility.Hidden;
                 if (to == HomePage || to == InvitePage)
                 {
@@ -428,7 +428,7 @@ namespace OutlookAddIn1.UserControls
         /// Runs when the panel is loaded. A mail item that already has a TopBar is left as it is;
         /// otherwise the panel is configured for the active inspector's item.
         /// </summary>
-        private void StackPanel_Loaded(object sender, RoutedEventArgs e)
+        private void RightPanel_Loaded(object sender, RoutedEventArgs e)
         {
             CaldeDorMailItem mailItem = CaldeDorMailItem;
             if (mailItem != null && mailItem.TopBar != null)
@@ -487,7 +487,7 @@ namespace OutlookAddIn1.UserControls
                 Inspector inspector = Globals.CaldeDor.Application.ActiveInspector();
                 // Without a mail item but coming from the invite flow, the invite page is reopened
                 // instead of configuring a mail.
-                if (fromInvite)
+                if (inviteFromRibbon)
                 {
                     NavigateToInvite(true);
                     return;
@@ -524,7 +524,7 @@ namespace OutlookAddIn1.UserControls
                 if (seconds == 0)
                 {
                     // First and second resets give 20 seconds, the third and later give 30.
-                    switch (++RetryCounterTimer)
+                    switch (++retryCount)
                     {
                         case 1:
                             seconds = 20;
@@ -621,7 +621,7 @@ namespace OutlookAddIn1.UserControls
      
             DeviceRegistrationPage.RegisterButton.Background = brush;
             DeviceRegistrationPage.DeviceRegistrationIcon.Fill = brush;
-            InviteButton.Fill = brush;
+            InviteIcon.Fill = brush;
             InvitePage.InviteSendButton.Background = brush;
             SettingsIcon.Fill = brush;
             ProgressBarPage.progressbar.Foreground = brush;
@@ -637,7 +637,7 @@ namespace OutlookAddIn1.UserControls
             HomePage.SecondVerificationIcon.Fill = brush;
             HomePage.Verificatie_Email_Arrow.Fill= brush;
             HomePage.Verificatie2_Email_Arrow.Fill= brush;
-            HomePage.Password_Revealed_Button.Fill = brush; ;
+            HomePage.Password_Revealed_Button.Fill = brush;
             BackArrowIcon.Fill = brush;
             SenderMobilePhoneNumberPage.Language_Arrow.Fill = brush;
             SenderMobilePhoneNumberPage.ConfirmButton.Background = brush;
@@ -717,7 +717,7 @@ namespace OutlookAddIn1.UserControls
                     && number == null)
                 {
                     ShowSettingsMenu();
-                    InviteIcon.Visibility = Visibility.Hidden;
+                    InviteButton.Visibility = Visibility.Hidden;
                     BackArrowButton.Visibility = Visibility.Hidden;
 
                     if (CaldeDorMailItem != null)
@@ -793,7 +793,7 @@ namespace OutlookAddIn1.UserControls
         /// Without a mail item the start page is the invite page, reached through NavigateToInvite
         /// so its licence and registration checks run again.
         /// </summary>
-        private void BackArrowButton_MouseDown(object sender, RoutedEventArgs e)
+        private void BackArrowButton_Click(object sender, RoutedEventArgs e)
         {
             if (CaldeDorMailItem == null)
             {
@@ -821,7 +821,7 @@ namespace OutlookAddIn1.UserControls
                 if (!HasSelectionMenu())
                 {
                     newStartpage = HomePage;
-                    InviteIcon.Visibility = Visibility.Visible;
+                    InviteButton.Visibility = Visibility.Visible;
                 } else
                 {
                     newStartpage = SelectionPage;
@@ -884,7 +884,7 @@ namespace OutlookAddIn1.UserControls
         public async void NavigateToInvite(bool fromRibbon)
         {
             // Remembered for RestartCaldeDorAsync.
-            fromInvite = fromRibbon;
+            inviteFromRibbon = fromRibbon;
 
             if (!serverAvailable)
             {
@@ -921,7 +921,7 @@ namespace OutlookAddIn1.UserControls
                     if (UserRegistrationController.IsUserRegistered(MailUtil.GetSenderSMTPAddress(this.CaldeDorMailItem?.MailItem)))
                     {
                         this.DeviceRegistrationPage.Visibility = Visibility.Hidden;
-                        this.InviteButton.Visibility = Visibility.Visible;
+                        this.InviteIcon.Visibility = Visibility.Visible;
                         this.SenderMobilePhoneNumberPage.RenderTransform = new TranslateTransform(0, 0);
                         this.SenderMobilePhoneNumberPage.RenderTransform.BeginAnimation(TranslateTransform.XProperty, animation);                
                     }
@@ -995,7 +995,7 @@ namespace OutlookAddIn1.UserControls
             if ((CaldeDorMailItem == null) && (number == null) && CaldeDor.AllowedVerifications != null && CaldeDor.AllowedVerifications.Contains("SMS"))
             {
                 BackArrowButton.Visibility = Visibility.Collapsed;
-                InviteIcon.Visibility = Visibility.Hidden;
+                InviteButton.Visibility = Visibility.Hidden;
                 SettingsButton.Visibility = Visibility.Hidden;
                 HomePage.Visibility = Visibility.Hidden;
                 SelectionPage.Visibility = Visibility.Hidden;
@@ -1008,7 +1008,7 @@ namespace OutlookAddIn1.UserControls
             // with one, the back arrow leads to the start page.
             if (CaldeDorMailItem == null)
             {
-                InviteIcon.Visibility = Visibility.Hidden;
+                InviteButton.Visibility = Visibility.Hidden;
                 SettingsButton.Visibility = Visibility.Visible;
                 BackArrowButton.Visibility = Visibility.Collapsed;
             }
@@ -1025,10 +1025,9 @@ namespace OutlookAddIn1.UserControls
 
             // A new transform at offset 0 undoes any -400 offset left on the invite page by an
             // earlier slide.
-            TranslateTransform _translateTransform = new TranslateTransform(0, 0);
-            this.InvitePage.RenderTransform = _translateTransform;
+            this.InvitePage.RenderTransform = new TranslateTransform(0, 0);
             this.InvitePage.Visibility = Visibility.Visible;
-            this.InviteIcon.Visibility = Visibility.Hidden;
+            this.InviteButton.Visibility = Visibility.Hidden;
 
             this.InvitePage.InviteRecipientsTextBlock.Visibility = Visibility.Hidden;
             this.InvitePage.InviteRecipientBorder.Visibility = Visibility.Hidden;
@@ -1041,7 +1040,6 @@ namespace OutlookAddIn1.UserControls
         /// </summary>
         public async Task SetTranslationTextAsync()
         {
-            _ = Config.Instance.Language;
             Thread.CurrentThread.CurrentCulture = CultureInfo.GetCultureInfo(Config.Instance.Language);
             Thread.CurrentThread.CurrentUICulture = CultureInfo.GetCultureInfo(Config.Instance.Language);
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.GetCultureInfo(Config.Instance.Language);
@@ -1099,7 +1097,7 @@ namespace OutlookAddIn1.UserControls
 
             ProgressBarPage.ProgressTextBlock.Text = Text.Sending;
             ProgressBarPage.CancelTransferButton.Content = Text.cancel;
-            InviteIcon.ToolTip = Text.InviteSomeone;
+            InviteButton.ToolTip = Text.InviteSomeone;
             SettingsButton.ToolTip = Text.Settings;
 
             InvitePage.InviteRecipientsTextBlock.Text = Text.Recipients;
