@@ -100,9 +100,9 @@ namespace OutlookAddIn1
         }
 
 
-        public void Configure(CaldeDorMailItem fMailItem)
+        public void Configure(CaldeDorMailItem caldeDorMailItem)
         {
-            rightPanelUserControl1.Configure(fMailItem);
+            rightPanelUserControl1.Configure(caldeDorMailItem);
         }
 
 

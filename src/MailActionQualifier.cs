@@ -20,16 +20,16 @@ namespace OutlookAddIn1
     internal class MailActionQualifier
     {
 
-        public static void AddMailActions(OutlookAddIn1.Mail.CaldeDorMailItem fMailItem)
+        public static void AddMailActions(OutlookAddIn1.Mail.CaldeDorMailItem caldeDorMailItem)
         {
-            MailActionManager mailActionManager = fMailItem.MailActionManager;
+            MailActionManager mailActionManager = caldeDorMailItem.MailActionManager;
 
-            if (MailHasInvite(fMailItem.MailItem.HTMLBody, fMailItem.InviteId))
+            if (MailHasInvite(caldeDorMailItem.MailItem.HTMLBody, caldeDorMailItem.InviteId))
             {
                 mailActionManager.AddMailAction(MailAction.INVITE);
             }
 
-            if (MailShouldBeSentWithCaldeDor(fMailItem) || fMailItem.SendEncrypted)
+            if (MailShouldBeSentWithCaldeDor(caldeDorMailItem) || caldeDorMailItem.SendEncrypted)
             {
                 mailActionManager.AddMailAction(MailAction.ENCRYPT);
             }
@@ -50,21 +50,21 @@ namespace OutlookAddIn1
             return false;
         }
 
-        public static bool MailShouldBeSentWithCaldeDor(Mail.CaldeDorMailItem fMailItem)
+        public static bool MailShouldBeSentWithCaldeDor(Mail.CaldeDorMailItem caldeDorMailItem)
         {
-            return MailHasCaldeDorAttachments(fMailItem) || Config.Instance.ForceUseCaldeDorForMessageAndAttachments || Restore.MailRestoreManager.IsRestoredEncryptedMailItem(fMailItem.MailItem);
+            return MailHasCaldeDorAttachments(caldeDorMailItem) || Config.Instance.ForceUseCaldeDorForMessageAndAttachments || Restore.MailRestoreManager.IsRestoredEncryptedMailItem(caldeDorMailItem.MailItem);
         }
 
-        private static bool MailHasCaldeDorAttachments(Mail.CaldeDorMailItem fMailItem)
+        private static bool MailHasCaldeDorAttachments(Mail.CaldeDorMailItem caldeDorMailItem)
         {
             EventLogger.LogInfo("Determine if MailItem needs SEND_ATTACHMENTS", "");
-            if (!HasValidAttachments(fMailItem))
+            if (!HasValidAttachments(caldeDorMailItem))
             {
                 EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + false.ToString(), "");
                 return false;
             }
 
-            if (CompanyWantsToSendWithCaldeDor(fMailItem) || Restore.MailRestoreManager.IsRestoredAttachmentMailItem(fMailItem.MailItem.HTMLBody) || 
+            if (CompanyWantsToSendWithCaldeDor(caldeDorMailItem) || Restore.MailRestoreManager.IsRestoredAttachmentMailItem(caldeDorMailItem.MailItem.HTMLBody) || 
                 Config.Instance.ForceUseCaldeDorForAttachments || Config.Instance.ForceUseCaldeDorForMessageAndAttachments)
             {
                 EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + true.ToString(), "");
@@ -75,10 +75,10 @@ namespace OutlookAddIn1
             return false;
         }
 
-        public static bool HasValidAttachments(Mail.CaldeDorMailItem fMailItem)
+        public static bool HasValidAttachments(Mail.CaldeDorMailItem caldeDorMailItem)
         {
-            bool moreThanOneAttachment = fMailItem.MailItem.Attachments.Count > 0;
-            bool attachmentsNotInDefaulSkipList = !AllAttachmentsInSkipList(fMailItem.MailItem);
+            bool moreThanOneAttachment = caldeDorMailItem.MailItem.Attachments.Count > 0;
+            bool attachmentsNotInDefaulSkipList = !AllAttachmentsInSkipList(caldeDorMailItem.MailItem);
 
             EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments. MoreThanOneAttachment is: " + moreThanOneAttachment.ToString() + " and " +
                 " attachmentsNotInDefaulSkipList is: " + attachmentsNotInDefaulSkipList.ToString(), "");
@@ -98,13 +98,13 @@ namespace OutlookAddIn1
             return mailItem.Attachments.Count == skipCount;
         }
 
-        private static bool CompanyWantsToSendWithCaldeDor(Mail.CaldeDorMailItem fMailItem)
+        private static bool CompanyWantsToSendWithCaldeDor(Mail.CaldeDorMailItem caldeDorMailItem)
         {
-            if (fMailItem.AttachmentManager.TotalSizeRibbonAttachments > 0) return true;
+            if (caldeDorMailItem.AttachmentManager.TotalSizeRibbonAttachments > 0) return true;
 
-            if (UseCaldeDorForInternalDomains() || MailValidator.Instance.HasExternalRecipients(fMailItem.MailItem.Recipients))
+            if (UseCaldeDorForInternalDomains() || MailValidator.Instance.HasExternalRecipients(caldeDorMailItem.MailItem.Recipients))
             {
-                if (AttachmentSizeTresholdReached(fMailItem))
+                if (AttachmentSizeTresholdReached(caldeDorMailItem))
                 {
                     return true;
                 }
@@ -118,16 +118,16 @@ namespace OutlookAddIn1
         }
 
 
-        private static bool AttachmentSizeTresholdReached(Mail.CaldeDorMailItem fMailItem)
+        private static bool AttachmentSizeTresholdReached(Mail.CaldeDorMailItem caldeDorMailItem)
         {
             long threshold = CaldeDor.PluginSettingsV2.AttachmentSizeThreshold * 1024 * 1024;
-            long fileSize = fMailItem.AttachmentManager.TotalSizeRibbonAttachments;
+            long fileSize = caldeDorMailItem.AttachmentManager.TotalSizeRibbonAttachments;
             if (fileSize > threshold)
             {
                 return true;
             }
 
-            foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in fMailItem.MailItem.Attachments)
+            foreach (Microsoft.Office.Interop.Outlook.Attachment attachment in caldeDorMailItem.MailItem.Attachments)
             {
                 long size = 0;
 

@@ -42,18 +42,18 @@ namespace OutlookAddIn1
         private Microsoft.Office.Interop.Outlook.Explorer explorer;
         private string TransferId { get; set; }
         private string ConversationId { get; set; }
-        private CaldeDorMailItem FMailItem { get; set; }
+        private CaldeDorMailItem CaldeDorMailItem { get; set; }
         private List<TransferRecipient> TransferRecipients { get; set; }
         private ProgressReporter ProgressReporter { get; set; }
         private IProgress<ProgressModel> Progress { get; set; }
         private AttachmentProcessor AttachmentProcessor { get; set; }
         private ADXOlRightPanel adxolRightPanel;
-        public MailProcessorAsync(string transferId, string conversationId, CaldeDorMailItem fMailItem, List<TransferRecipient> transferRecipients, ProgressReporter progressReporter, IProgress<ProgressModel> progress)
+        public MailProcessorAsync(string transferId, string conversationId, CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> transferRecipients, ProgressReporter progressReporter, IProgress<ProgressModel> progress)
         {
             currentDisPatcher = CaldeDor.currentDisPatcher;
             TransferId = transferId;
             ConversationId = conversationId;
-            FMailItem = fMailItem;
+            CaldeDorMailItem = caldeDorMailItem;
             TransferRecipients = transferRecipients;
             ProgressReporter = progressReporter;
             Progress = progress;
@@ -61,14 +61,14 @@ namespace OutlookAddIn1
 
         public async Task Process()
         {
-            adxolRightPanel = FMailItem.RightPanel;
+            adxolRightPanel = CaldeDorMailItem.RightPanel;
             EventLogger.LogInfo($"Processing mail item", "");
             try
             {
                 LinkUtil.Instance.GenerateCaldeDorLink(CaldeDor.PluginSettingsV2.Hostname, TransferId, TransferRecipients);
                 EventLogger.LogInfo($"CaldeDor link has been generated successfully for transfer: {TransferId}", TransferId);
 
-                AttachmentProcessor = new AttachmentProcessor(TransferId, ConversationId, FMailItem, FMailItem.AttachmentManager.RibbonFileNames, TransferRecipients, ProgressReporter, Progress);
+                AttachmentProcessor = new AttachmentProcessor(TransferId, ConversationId, CaldeDorMailItem, CaldeDorMailItem.AttachmentManager.RibbonFileNames, TransferRecipients, ProgressReporter, Progress);
 
                 var result = await AttachmentProcessor.Process();
                 this.adxolRightPanel.GetCancellationToken().ThrowIfCancellationRequested();
@@ -87,13 +87,13 @@ namespace OutlookAddIn1
                     }
                     else
                     {
-                        await ContentEditor.EditMailContentAsync(result, FMailItem);
+                        await ContentEditor.EditMailContentAsync(result, CaldeDorMailItem);
                         await Task.Delay(2000);
                         Progress.Report(ProgressModel.Hide());
                         this.adxolRightPanel.GetCancellationToken().ThrowIfCancellationRequested();
                         try
                         {
-                            FMailItem.Sent = true;
+                            CaldeDorMailItem.Sent = true;
                             this.explorer = ApplicationManager.Instance.Application.ActiveExplorer();
                             Thread thread = new Thread(() =>
                             {
@@ -101,12 +101,12 @@ namespace OutlookAddIn1
                             });
                             thread.SetApartmentState(ApartmentState.STA);
                             thread.Start();
-                            FMailItem.AttachmentManager.ResetInterceptedAttachments();
+                            CaldeDorMailItem.AttachmentManager.ResetInterceptedAttachments();
                         }
                         catch (Exception e) { EventLogger.LogError("Exception occurred in mailprocessor. " + e.Message + "\n" + e.StackTrace, this.TransferId); }
                         finally
                         {
-                            FMailItem.DownloadSettings.ResetUserSettings();
+                            CaldeDorMailItem.DownloadSettings.ResetUserSettings();
                         }
 
                     }
@@ -193,7 +193,7 @@ namespace OutlookAddIn1
         {
             try
             {
-                UserPropertyUtil.RemoveAll(FMailItem.MailItem);
+                UserPropertyUtil.RemoveAll(CaldeDorMailItem.MailItem);
                 if (explorer != null && explorer.ActiveInlineResponse != null)
                 {
                     EventLogger.LogDebug($"MailItem is Inline Response", "");
@@ -209,7 +209,7 @@ namespace OutlookAddIn1
                 }
                 currentDisPatcher.Invoke(() =>
                 {
-                    this.FMailItem.RightPanel.Hide();
+                    this.CaldeDorMailItem.RightPanel.Hide();
                 }, DispatcherPriority.Normal);
             }
             catch (Exception e)
@@ -219,7 +219,7 @@ namespace OutlookAddIn1
             }
             finally
             {
-                this.FMailItem.RightPanel.HideProgress();
+                this.CaldeDorMailItem.RightPanel.HideProgress();
             }
             FileUtilities.CleanUpTempFiles();
         }
@@ -227,15 +227,15 @@ namespace OutlookAddIn1
         {
             try
             {
-                for (int i = FMailItem.MailItem.Attachments.Count; i >= 1; i--)
+                for (int i = CaldeDorMailItem.MailItem.Attachments.Count; i >= 1; i--)
                 {
-                    if (this.FMailItem.RightPanel.GenerateLinkButtonPressed()  || CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled || FMailItem.RightPanel.IsSendFilesOnly())
+                    if (this.CaldeDorMailItem.RightPanel.GenerateLinkButtonPressed()  || CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled || CaldeDorMailItem.RightPanel.IsSendFilesOnly())
                     {
-                        if (!MailUtil.IsInDefaultSkipList(FMailItem.mailItem.HTMLBody, FMailItem.mailItem.Attachments[i])) { FMailItem.MailItem.Attachments[i].Delete(); }
+                        if (!MailUtil.IsInDefaultSkipList(CaldeDorMailItem.mailItem.HTMLBody, CaldeDorMailItem.mailItem.Attachments[i])) { CaldeDorMailItem.MailItem.Attachments[i].Delete(); }
                     }
                     else
                     {
-                        FMailItem.MailItem.Attachments[i].Delete();
+                        CaldeDorMailItem.MailItem.Attachments[i].Delete();
                     }
 
                 }
@@ -254,9 +254,9 @@ namespace OutlookAddIn1
             EventLogger.LogDebug("Trying to send email message.", TransferId);
             try
             {
-                if (FMailItem != null && FMailItem.MailItem != null)
+                if (CaldeDorMailItem != null && CaldeDorMailItem.MailItem != null)
                 {
-                    FMailItem.MailItem.Send();
+                    CaldeDorMailItem.MailItem.Send();
                     EventLogger.LogDebug("MailItem is sent.", TransferId);
                     EventLogger.LogDebug("SuccessFully sent mailItem Attachments", TransferId);
                 }
@@ -271,9 +271,9 @@ namespace OutlookAddIn1
                 //retry to send email when sending failed.
                 try
                 {
-                    RenewRecipients(FMailItem.MailItem);
+                    RenewRecipients(CaldeDorMailItem.MailItem);
                     EventLogger.LogDebug("Trying to re-send mailitem", "");
-                    FMailItem.MailItem.Send();
+                    CaldeDorMailItem.MailItem.Send();
                 }
                 catch (Exception e2)
                 {

@@ -11,7 +11,7 @@ namespace OutlookAddIn1.Api
     public class MetadataCreator
     {
 
-        private CaldeDorMailItem fMailItem;
+        private CaldeDorMailItem caldeDorMailItem;
         private readonly string transferId;
         private readonly List<UploadFile> files;
         private readonly int fileCount;
@@ -23,9 +23,9 @@ namespace OutlookAddIn1.Api
 
         public static System.Windows.Threading.Dispatcher currentDisPatcher = CaldeDor.currentDisPatcher;
 
-        public MetadataCreator(CaldeDorMailItem fMailItem, string transferId, string conversationId, List<UploadFile> files, List<TransferRecipient> transferRecipients, string html)
+        public MetadataCreator(CaldeDorMailItem caldeDorMailItem, string transferId, string conversationId, List<UploadFile> files, List<TransferRecipient> transferRecipients, string html)
         {
-            this.fMailItem = fMailItem;
+            this.caldeDorMailItem = caldeDorMailItem;
             this.transferId = transferId;
             this.files = files;
             fileCount = files.Count;
@@ -66,17 +66,17 @@ namespace OutlookAddIn1.Api
 
             try
             {
-                var senderMobileNumber = fMailItem.RightPanel;
-                fMailItem.RightPanel.GenerateLinkButtonPressed();
-                string fromName = MailUtil.GetSenderName(fMailItem.MailItem);
+                var senderMobileNumber = caldeDorMailItem.RightPanel;
+                caldeDorMailItem.RightPanel.GenerateLinkButtonPressed();
+                string fromName = MailUtil.GetSenderName(caldeDorMailItem.MailItem);
                 metadata.Add("fromName", fromName);
 
                 string sender;
-                metadata.Add("verificationMethod1", fMailItem.DownloadSettings.VerificationMethod);
-                metadata.Add("verificationMethod2", fMailItem.DownloadSettings.VerificationMethod2);
-                metadata.Add("createLink", fMailItem.RightPanel.GenerateLinkButtonPressed().ToString());
-                bool pass = fMailItem.DownloadSettings.VerificationMethod.Equals("SMS")
-                    || fMailItem.DownloadSettings.VerificationMethod2.Equals("SMS");
+                metadata.Add("verificationMethod1", caldeDorMailItem.DownloadSettings.VerificationMethod);
+                metadata.Add("verificationMethod2", caldeDorMailItem.DownloadSettings.VerificationMethod2);
+                metadata.Add("createLink", caldeDorMailItem.RightPanel.GenerateLinkButtonPressed().ToString());
+                bool pass = caldeDorMailItem.DownloadSettings.VerificationMethod.Equals("SMS")
+                    || caldeDorMailItem.DownloadSettings.VerificationMethod2.Equals("SMS");
                 if (pass)
                 {
 
@@ -96,16 +96,16 @@ namespace OutlookAddIn1.Api
                 
 
                 // Make sure subject and message are empty when make link
-                if (fMailItem.RightPanel.GenerateLinkButtonPressed() 
+                if (caldeDorMailItem.RightPanel.GenerateLinkButtonPressed() 
                     || CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled
-                    || fMailItem.RightPanel.IsSendFilesOnly())
+                    || caldeDorMailItem.RightPanel.IsSendFilesOnly())
                 {
                     metadata.Add("subject", "");
                     metadata.Add("comment", "");
                 }
                 else
                 {
-                    metadata.Add("subject", fMailItem.MailItem.Subject);
+                    metadata.Add("subject", caldeDorMailItem.MailItem.Subject);
                     metadata.Add("comment", mailHtml);
                 }
 
@@ -128,10 +128,10 @@ namespace OutlookAddIn1.Api
                 }
 
                 metadata.Add("ids", transferId);
-                metadata.Add("password", fMailItem.DownloadSettings.Password);
+                metadata.Add("password", caldeDorMailItem.DownloadSettings.Password);
                 metadata.Add("dontNotify", "true");
-                metadata.Add("storeDays_value", fMailItem.DownloadSettings.NumberOfDaysToStore);
-                metadata.Add("downloadLoadable_value", fMailItem.DownloadSettings.NumberOfTimesToDownload);
+                metadata.Add("storeDays_value", caldeDorMailItem.DownloadSettings.NumberOfDaysToStore);
+                metadata.Add("downloadLoadable_value", caldeDorMailItem.DownloadSettings.NumberOfTimesToDownload);
                 metadata.Add("APIKey", Config.Instance.APIKey);
                 string deviceApiKey = UserRegistration.UserRegistrationController.GetUserEmailApiKey(Sender.Sender.Instance.GetEmailAddres());
                 if (!string.IsNullOrEmpty(deviceApiKey))

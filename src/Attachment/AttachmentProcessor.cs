@@ -33,17 +33,17 @@ namespace OutlookAddIn1.Attachment
 
         private readonly string transferId;
         private readonly string conversationId;
-        private readonly CaldeDorMailItem fMailItem;
+        private readonly CaldeDorMailItem caldeDorMailItem;
         private readonly List<string> ribbonFileNames;
         private readonly List<TransferRecipient> transferRecipients;
         private readonly ProgressReporter progressReporter;
         private readonly IProgress<ProgressModel> progress;
 
-        public AttachmentProcessor(string transferId, string conversationId, CaldeDorMailItem fMailItem, List<string> ribbonFileNames, List<TransferRecipient> transferRecipients, ProgressReporter progressReporter, IProgress<ProgressModel> progress)
+        public AttachmentProcessor(string transferId, string conversationId, CaldeDorMailItem caldeDorMailItem, List<string> ribbonFileNames, List<TransferRecipient> transferRecipients, ProgressReporter progressReporter, IProgress<ProgressModel> progress)
         {
             this.transferId = transferId;
             this.conversationId = conversationId;
-            this.fMailItem = fMailItem;
+            this.caldeDorMailItem = caldeDorMailItem;
             this.ribbonFileNames = ribbonFileNames;
             this.transferRecipients = transferRecipients;
             this.progressReporter = progressReporter;
@@ -52,7 +52,7 @@ namespace OutlookAddIn1.Attachment
 
         public async Task<Result<TransferModel>> Process()
         {
-            CancellationToken cancellationToken = fMailItem.RightPanel.GetCancellationToken();
+            CancellationToken cancellationToken = caldeDorMailItem.RightPanel.GetCancellationToken();
             string sender = Sender.Sender.Instance.GetEmailAddres();
 
             try
@@ -70,7 +70,7 @@ namespace OutlookAddIn1.Attachment
 
                 var uploadModel = new UploadModel { Files = files.Select(file => file.Value).ToList() };
                 progressReporter.TotalBytes = uploadModel.Files.Sum(file => file.Size);
-                Dictionary<string, string> metadata = new MetadataCreator(fMailItem, transferId, conversationId, uploadModel.Files, transferRecipients, fMailItem.MailItem.HTMLBody).CreateEncryptedMetadata();
+                Dictionary<string, string> metadata = new MetadataCreator(caldeDorMailItem, transferId, conversationId, uploadModel.Files, transferRecipients, caldeDorMailItem.MailItem.HTMLBody).CreateEncryptedMetadata();
 
                 foreach (var file in uploadModel.Files)
                 {
@@ -184,18 +184,18 @@ namespace OutlookAddIn1.Attachment
         /// </summary>
         private List<KeyValuePair<string, UploadFile>> SaveFiles()
         {
-            bool filesOnly = fMailItem.RightPanel.GenerateLinkButtonPressed()
+            bool filesOnly = caldeDorMailItem.RightPanel.GenerateLinkButtonPressed()
                 || CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled
-                || fMailItem.RightPanel.IsSendFilesOnly();
+                || caldeDorMailItem.RightPanel.IsSendFilesOnly();
             string folder = Path.Combine(FileLocations.FC_TEMP_FOLDER, transferId);
             var files = new List<KeyValuePair<string, UploadFile>>();
 
             Generator.CreateTempDirectory();
-            for (int i = 1; i <= fMailItem.MailItem.Attachments.Count; i++)
+            for (int i = 1; i <= caldeDorMailItem.MailItem.Attachments.Count; i++)
             {
-                Microsoft.Office.Interop.Outlook.Attachment attachment = fMailItem.MailItem.Attachments[i];
+                Microsoft.Office.Interop.Outlook.Attachment attachment = caldeDorMailItem.MailItem.Attachments[i];
                 if (ribbonFileNames.Contains(attachment.DisplayName)) continue;
-                if (filesOnly && MailUtil.IsInDefaultSkipList(fMailItem.MailItem.HTMLBody, attachment)) continue;
+                if (filesOnly && MailUtil.IsInDefaultSkipList(caldeDorMailItem.MailItem.HTMLBody, attachment)) continue;
 
                 string attachmentFolder = Path.Combine(folder, i.ToString());
                 Directory.CreateDirectory(attachmentFolder);

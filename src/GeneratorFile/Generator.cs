@@ -9,7 +9,7 @@ namespace OutlookAddIn1.GeneratorFile
 {
     class Generator
     {
-        public static string GenerateTransferId(Mail.CaldeDorMailItem fMailItem)
+        public static string GenerateTransferId(Mail.CaldeDorMailItem caldeDorMailItem)
         {
             Result<string> transferIdCreatorResult = TransferIdCreator.GenerateID().Result;
 

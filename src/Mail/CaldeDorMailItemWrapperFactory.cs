@@ -10,10 +10,10 @@ namespace OutlookAddIn1.Mail
         public abstract CaldeDorMailItem CreateCaldeDorMailItemWrapper(Microsoft.Office.Interop.Outlook.MailItem item, Ribbon ribbon,
             string id, Microsoft.Office.Interop.Outlook.Explorer explorer);
 
-        public static void SetInitialMailItemHash(CaldeDorMailItem fMailItem)
+        public static void SetInitialMailItemHash(CaldeDorMailItem caldeDorMailItem)
         {
-            var mailHash = GetCurrentMailHash(fMailItem, fMailItem.MailItem).ToString().Trim();
-            UserPropertyUtil.CreateOrUpdate(fMailItem.MailItem, UserPropertyName.MAIL_HASH, mailHash);
+            var mailHash = GetCurrentMailHash(caldeDorMailItem, caldeDorMailItem.MailItem).ToString().Trim();
+            UserPropertyUtil.CreateOrUpdate(caldeDorMailItem.MailItem, UserPropertyName.MAIL_HASH, mailHash);
         }
 
         //Generates an MD5 hash from the recipients and the content of the message

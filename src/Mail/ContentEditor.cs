@@ -10,31 +10,31 @@ namespace OutlookAddIn1.Mail
 {
     internal class ContentEditor
     {
-        public static async Task EditMailContentAsync(Result<TransferModel> result, CaldeDorMailItem fMailItem)
+        public static async Task EditMailContentAsync(Result<TransferModel> result, CaldeDorMailItem caldeDorMailItem)
         {
             CaldeDor.currentDisPatcher.Invoke(new Action(async () =>
             {
                 EventLogger.LogDebug("Editing mail content", "");
 
                 TransferModel transferModel = result.GetValue();
-                if (!CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled && !fMailItem.RightPanel.IsSendFilesOnly())
+                if (!CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled && !caldeDorMailItem.RightPanel.IsSendFilesOnly())
                 {
                     EventLogger.LogDebug("MailItem needs to be encrypted. Adding encryption content.", "");
 
-                    string senderName = MailUtil.GetSenderName(fMailItem.MailItem);
+                    string senderName = MailUtil.GetSenderName(caldeDorMailItem.MailItem);
                     string senderEmailAdress = Sender.Sender.Instance.GetEmailAddres();
 
                     string subject = CaldeDor.PluginSettingsV2.MailTemplateSubject;
-                    if (!CaldeDor.KeepOriginalMailSubject || fMailItem.DLPSubjectFound)
+                    if (!CaldeDor.KeepOriginalMailSubject || caldeDorMailItem.DLPSubjectFound)
                     {
                         string uploadSuccessSubject = PlaceholderReplacer.ProcessEncryptionSubject(subject, transferModel.ConversationId, senderEmailAdress);
-                        fMailItem.MailItem.Subject = string.IsNullOrEmpty(uploadSuccessSubject) ? " " : uploadSuccessSubject;
+                        caldeDorMailItem.MailItem.Subject = string.IsNullOrEmpty(uploadSuccessSubject) ? " " : uploadSuccessSubject;
                     }
 
                     string body = CaldeDor.PluginSettingsV2.MailTemplateBody;
-                    fMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessEncryptionBody(body,
-                        transferModel.ConversationId, senderEmailAdress, fMailItem);
-                    fMailItem.RightPanel.DisableCancelButton();
+                    caldeDorMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessEncryptionBody(body,
+                        transferModel.ConversationId, senderEmailAdress, caldeDorMailItem);
+                    caldeDorMailItem.RightPanel.DisableCancelButton();
 
                     EventLogger.LogDebug("Encryption mailContent added.", "");
                 }
@@ -42,16 +42,16 @@ namespace OutlookAddIn1.Mail
                 {
                     EventLogger.LogDebug("CaldeDorForAttachmentsOnly is enabled: placing download link in mail body", "");
 
-                    fMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessAttachmentOnlyBody(CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly, fMailItem.MailItem.HTMLBody);
+                    caldeDorMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessAttachmentOnlyBody(CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly, caldeDorMailItem.MailItem.HTMLBody);
 
                     if (CaldeDor.RestoreSentMailSettings.RestoreOriginalMail || Config.Instance.RestoreOriginalMail)
                     {
-                        Restore.MailRestoreManager.UpdateMailItemForRestore(fMailItem);
+                        Restore.MailRestoreManager.UpdateMailItemForRestore(caldeDorMailItem);
                     }
 
                     EventLogger.LogDebug("CaldeDorForAttachmentsOnly: download link is placed in mail body", "");
                 }
-                fMailItem.RightPanel.DisableCancelButton();
+                caldeDorMailItem.RightPanel.DisableCancelButton();
             }), DispatcherPriority.ContextIdle);
         }
     }

@@ -70,24 +70,24 @@ namespace OutlookAddIn1.Mail
 
         private static void HandleItemSend(MailItem mailItem, ref bool cancel)
         {
-            CaldeDorMailItem fMailItem = ApplicationManager.Instance.GetCorrespondingCaldeDorMailItemForMailItem(mailItem)
+            CaldeDorMailItem caldeDorMailItem = ApplicationManager.Instance.GetCorrespondingCaldeDorMailItemForMailItem(mailItem)
                 ?? MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(mailItem, null, null, null);
 
-            if (fMailItem.Sent)
+            if (caldeDorMailItem.Sent)
             {
                 // CaldeDor processed this mail and sends it now; it keeps the restore id when restore is on.
                 if (CaldeDor.RestoreSentMailSettings.RestoreOriginalMail || Config.Instance.RestoreOriginalMail)
                 {
-                    MailRestoreManager.UpdateMailItemForRestore(fMailItem);
+                    MailRestoreManager.UpdateMailItemForRestore(caldeDorMailItem);
                 }
-                EventLogger.LogInfo("Mail processed by CaldeDor is being sent.", fMailItem.TransferId);
+                EventLogger.LogInfo("Mail processed by CaldeDor is being sent.", caldeDorMailItem.TransferId);
                 return;
             }
 
             if (!ApplicationManager.Instance.CaldeDorLoaded || !CaldeDor.PluginSettingsV2.LicenseValid)
             {
                 // Without CaldeDor Outlook sends the mail as usual, unless the user chose to send it securely.
-                if (fMailItem.SendEncrypted)
+                if (caldeDorMailItem.SendEncrypted)
                 {
                     cancel = true;
                     ShowError(ApplicationManager.Instance.CaldeDorLoaded ? Text.licenseInvalidMessage : Text.sendErrorPluginNotLoaded);
@@ -96,15 +96,15 @@ namespace OutlookAddIn1.Mail
                 return;
             }
 
-            if (fMailItem.RightPanel != null && fMailItem.RightPanel.GetLinkGeneratedSuccesful())
+            if (caldeDorMailItem.RightPanel != null && caldeDorMailItem.RightPanel.GetLinkGeneratedSuccesful())
             {
-                cancel = !CanSendWithGeneratedLink(fMailItem, mailItem);
+                cancel = !CanSendWithGeneratedLink(caldeDorMailItem, mailItem);
                 return;
             }
 
-            fMailItem.MailActionManager = new MailActionManager();
-            MailActionQualifier.AddMailActions(fMailItem);
-            if (!fMailItem.MailActionManager.MailActions.Contains(MailAction.ENCRYPT))
+            caldeDorMailItem.MailActionManager = new MailActionManager();
+            MailActionQualifier.AddMailActions(caldeDorMailItem);
+            if (!caldeDorMailItem.MailActionManager.MailActions.Contains(MailAction.ENCRYPT))
             {
                 EventLogger.LogInfo("Mail is sent without CaldeDor.");
                 return;
@@ -112,20 +112,20 @@ namespace OutlookAddIn1.Mail
 
             cancel = true;
 
-            if (fMailItem.BusySending)
+            if (caldeDorMailItem.BusySending)
             {
                 ShowError(Text.BusySending);
                 return;
             }
 
-            if (fMailItem.RightPanel == null || !fMailItem.RightPanel.Visible)
+            if (caldeDorMailItem.RightPanel == null || !caldeDorMailItem.RightPanel.Visible)
             {
                 // The download settings are chosen in the panel before the mail can go.
-                ShowRightPanel(fMailItem);
+                ShowRightPanel(caldeDorMailItem);
                 return;
             }
 
-            ProcessMessage(fMailItem, fMailItem.RecipientManager.GetTransferRecipients(mailItem), mailItem, ref cancel);
+            ProcessMessage(caldeDorMailItem, caldeDorMailItem.RecipientManager.GetTransferRecipients(mailItem), mailItem, ref cancel);
         }
 
         /// <summary>
@@ -133,9 +133,9 @@ namespace OutlookAddIn1.Mail
         /// Outlook sends the mail as it is, provided the link is in its body and it has no recipient
         /// the link was not generated for.
         /// </summary>
-        private static bool CanSendWithGeneratedLink(CaldeDorMailItem fMailItem, MailItem mailItem)
+        private static bool CanSendWithGeneratedLink(CaldeDorMailItem caldeDorMailItem, MailItem mailItem)
         {
-            ADXOlRightPanel rightPanel = fMailItem.RightPanel;
+            ADXOlRightPanel rightPanel = caldeDorMailItem.RightPanel;
             if (!(mailItem.HTMLBody ?? "").Contains(rightPanel.GetGeneratedLink()))
             {
                 ShowError(Text.MissingLinkInMailBody);
@@ -143,7 +143,7 @@ namespace OutlookAddIn1.Mail
             }
 
             List<string> linkRecipients = rightPanel.GetLinkRecipients();
-            if (fMailItem.RecipientManager.GetTransferRecipients(mailItem).Any(recipient => !linkRecipients.Contains(recipient.MailAddress, StringComparer.OrdinalIgnoreCase)))
+            if (caldeDorMailItem.RecipientManager.GetTransferRecipients(mailItem).Any(recipient => !linkRecipients.Contains(recipient.MailAddress, StringComparer.OrdinalIgnoreCase)))
             {
                 ShowError(Text.AddRecipientAfterLinkGenerated);
                 return false;
@@ -153,13 +153,13 @@ namespace OutlookAddIn1.Mail
             return true;
         }
 
-        private static void ShowRightPanel(CaldeDorMailItem fMailItem)
+        private static void ShowRightPanel(CaldeDorMailItem caldeDorMailItem)
         {
             var application = ApplicationManager.Instance.Application;
             object window = (object)application.ActiveInspector() ?? application.ActiveExplorer();
             var rightPanel = (ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetForm(window);
             rightPanel.RibbonPressed = true;
-            rightPanel.Configure(fMailItem);
+            rightPanel.Configure(caldeDorMailItem);
             rightPanel.SetEncrypted(true);
             rightPanel.ShowRightPanel();
         }
@@ -171,14 +171,14 @@ namespace OutlookAddIn1.Mail
         /// <param name="item">The mail whose sending raised ItemSend; null when only a link is generated.</param>
         /// <param name="encrypted">Set true when CaldeDor takes the mail or stops it, so Outlook does not
         /// send it itself; false when the business rules say it goes without CaldeDor.</param>
-        public static void ProcessMessage(CaldeDorMailItem fMailItem, List<TransferRecipient> recipients, MailItem item, ref bool encrypted)
+        public static void ProcessMessage(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients, MailItem item, ref bool encrypted)
         {
             encrypted = true;
-            ADXOlRightPanel rightPanel = fMailItem.RightPanel;
+            ADXOlRightPanel rightPanel = caldeDorMailItem.RightPanel;
 
-            if (CheckMailAttachments(fMailItem)) return;
+            if (CheckMailAttachments(caldeDorMailItem)) return;
 
-            DownloadSettings downloadSettings = fMailItem.DownloadSettings;
+            DownloadSettings downloadSettings = caldeDorMailItem.DownloadSettings;
             downloadSettings.Password = rightPanel.ReturnPassword();
             downloadSettings.VerificationMethod = rightPanel.ReturnVerificationMethod();
             downloadSettings.VerificationMethod2 = rightPanel.ReturnVerificationMethod2();
@@ -190,8 +190,8 @@ namespace OutlookAddIn1.Mail
             BusinessRulesV1 businessRules = CaldeDor.PluginSettingsV2.BusinessRules;
             if (item != null && businessRules != null && businessRules.Enabled)
             {
-                BusinessRulesResult businessRulesResult = CheckBusinessRules(fMailItem, recipients, businessRules);
-                if (fMailItem.NeverSendWithCaldeDor)
+                BusinessRulesResult businessRulesResult = CheckBusinessRules(caldeDorMailItem, recipients, businessRules);
+                if (caldeDorMailItem.NeverSendWithCaldeDor)
                 {
                     WPFDialogManager.SetDialog(Text.sendingWarning, WarningIconPath, Text.NeverSendWithCaldeDor, new VersionNumberProvider().GetVersion(), Visibility.Collapsed, Text.ok, Constants.YELLOW, "", Visibility.Collapsed);
                     encrypted = false;
@@ -216,16 +216,16 @@ namespace OutlookAddIn1.Mail
                 recipients = mobileNumberRecipients.GetValue();
             }
 
-            string transferId = Generator.GenerateTransferId(fMailItem);
+            string transferId = Generator.GenerateTransferId(caldeDorMailItem);
             if (string.IsNullOrEmpty(transferId)) return;
-            fMailItem.TransferId = transferId;
+            caldeDorMailItem.TransferId = transferId;
 
             if (item != null && !rightPanel.GenerateLinkButtonPressed() && (CaldeDor.RestoreSentMailSettings.RestoreOriginalMail || Config.Instance.RestoreOriginalMail))
             {
                 try
                 {
                     bool attachmentsOnly = CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled || rightPanel.IsSendFilesOnly();
-                    MailRestoreManager.SaveRestoreItem(fMailItem.MailItem, transferId, fMailItem.AttachmentManager.RibbonFileNames, attachmentsOnly);
+                    MailRestoreManager.SaveRestoreItem(caldeDorMailItem.MailItem, transferId, caldeDorMailItem.AttachmentManager.RibbonFileNames, attachmentsOnly);
                 }
                 catch (Exception e)
                 {
@@ -233,7 +233,7 @@ namespace OutlookAddIn1.Mail
                 }
             }
 
-            fMailItem.BusySending = true;
+            caldeDorMailItem.BusySending = true;
             rightPanel.SetCancellationToken();
             var progressReporter = new ProgressReporter();
 
@@ -241,7 +241,7 @@ namespace OutlookAddIn1.Mail
             CaldeDor.currentDisPatcher.InvokeAsync(() =>
             {
                 IProgress<ProgressModel> progress = new Progress<ProgressModel>(model => ShowProgress(rightPanel, progressReporter, model));
-                return new MailProcessorAsync(transferId, "", fMailItem, recipients, progressReporter, progress).Process();
+                return new MailProcessorAsync(transferId, "", caldeDorMailItem, recipients, progressReporter, progress).Process();
             });
             EventLogger.LogInfo("Mail is being sent with CaldeDor.", transferId);
         }
@@ -321,13 +321,13 @@ namespace OutlookAddIn1.Mail
         /// scans, confidential sensitivity, too many BCC recipients) which makes the whole mail go
         /// encrypted.
         /// </summary>
-        private static BusinessRulesResult CheckBusinessRules(CaldeDorMailItem fMailItem, List<TransferRecipient> recipients, BusinessRulesV1 businessRules)
+        private static BusinessRulesResult CheckBusinessRules(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients, BusinessRulesV1 businessRules)
         {
-            MailItem mailItem = fMailItem.MailItem;
+            MailItem mailItem = caldeDorMailItem.MailItem;
             var result = new BusinessRulesResult();
-            fMailItem.BusinessRulesProcessed = true;
-            fMailItem.NeverSendWithCaldeDor = false;
-            fMailItem.RightPanel.BusinessRuleTriggered = false;
+            caldeDorMailItem.BusinessRulesProcessed = true;
+            caldeDorMailItem.NeverSendWithCaldeDor = false;
+            caldeDorMailItem.RightPanel.BusinessRuleTriggered = false;
 
             if (!businessRules.EnabledForInternalDomains && !MailValidator.Instance.HasExternalRecipients(mailItem.Recipients))
             {
@@ -341,7 +341,7 @@ namespace OutlookAddIn1.Mail
                 {
                     AlwaysNeverRuleOutcome outcome = AlwaysNeverRuleEvaluator.Evaluate(recipients.Select(recipient => recipient.MailAddress).ToList(),
                         businessRules.AlwaysCaldedorRule, businessRules.NeverCaldedorRule);
-                    fMailItem.NeverSendWithCaldeDor = outcome.NeverWithCaldeDor;
+                    caldeDorMailItem.NeverSendWithCaldeDor = outcome.NeverWithCaldeDor;
                     if (outcome.NeverWithCaldeDor) return result;
                 }
                 catch (FormatException e)
@@ -362,7 +362,7 @@ namespace OutlookAddIn1.Mail
                 result.MatchFound = true;
                 result.Match = scan.Value.Match;
                 result.MatchLocation = scan.Value.MatchLocation ?? "Attachment";
-                fMailItem.DLPSubjectFound = "Subject".Equals(result.MatchLocation, StringComparison.OrdinalIgnoreCase);
+                caldeDorMailItem.DLPSubjectFound = "Subject".Equals(result.MatchLocation, StringComparison.OrdinalIgnoreCase);
                 EventLogger.LogInfo("Business rules found protected content in: " + result.MatchLocation);
             }
 
@@ -373,7 +373,7 @@ namespace OutlookAddIn1.Mail
 
             if (result.MatchFound || confidential || bccThresholdReached)
             {
-                fMailItem.RightPanel.BusinessRuleTriggered = true;
+                caldeDorMailItem.RightPanel.BusinessRuleTriggered = true;
             }
             return result;
         }

@@ -24,9 +24,9 @@ namespace OutlookAddIn1.Mail;
 
 public partial class EmailActions
 {
-    public static bool CheckMailAttachments(CaldeDorMailItem fMailItem)
+    public static bool CheckMailAttachments(CaldeDorMailItem caldeDorMailItem)
     {
-        var attachments_0kb = AttachmentsContain0kbFile(fMailItem);
+        var attachments_0kb = AttachmentsContain0kbFile(caldeDorMailItem);
         if (attachments_0kb.Count > 0)
         {
             EventLogger.LogCollection($"{attachments_0kb.Count} invalid attachment(s) added.", attachments_0kb);
@@ -45,11 +45,11 @@ public partial class EmailActions
                 "",
                 Visibility.Collapsed);
 
-            fMailItem.BusySending = false;
+            caldeDorMailItem.BusySending = false;
             return true;
         }
 
-        if (!fMailItem.mailItem.BodyFormat.Equals(OlBodyFormat.olFormatHTML))
+        if (!caldeDorMailItem.mailItem.BodyFormat.Equals(OlBodyFormat.olFormatHTML))
         {
             WPFDialogManager.SetDialog(
                 Text.error,
@@ -62,28 +62,28 @@ public partial class EmailActions
                 "",
                 Visibility.Collapsed);
 
-            fMailItem.BusySending = false;
+            caldeDorMailItem.BusySending = false;
             return true;
         }
 
         return false;
     }
 
-    private static ISet<string> AttachmentsContain0kbFile(CaldeDorMailItem fMailItem)
+    private static ISet<string> AttachmentsContain0kbFile(CaldeDorMailItem caldeDorMailItem)
     {
-        EventLogger.LogInfo($"MailItem contains {fMailItem.MailItem.Attachments.Count.ToString()} attachments.");
+        EventLogger.LogInfo($"MailItem contains {caldeDorMailItem.MailItem.Attachments.Count.ToString()} attachments.");
 
-        var ribbonFileNames = fMailItem.AttachmentManager.RibbonFileNames;
+        var ribbonFileNames = caldeDorMailItem.AttachmentManager.RibbonFileNames;
 
         EventLogger.LogInfo($"MailItem contains {ribbonFileNames.Count.ToString()} ribbon attachments.");
 
-        return AttachmentUtil.GetEmptyAttachmentSet(fMailItem.MailItem, ribbonFileNames);
+        return AttachmentUtil.GetEmptyAttachmentSet(caldeDorMailItem.MailItem, ribbonFileNames);
     }
     
-    public static void ProcessGenerateLink(CaldeDorMailItem fMailItem, List<TransferRecipient> recipients)
+    public static void ProcessGenerateLink(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients)
     {
         var encrypted = false;
-        ProcessMessage(fMailItem, recipients, null, ref encrypted);
+        ProcessMessage(caldeDorMailItem, recipients, null, ref encrypted);
     }
 
     private static void SentItems_ItemAdd(object Item)

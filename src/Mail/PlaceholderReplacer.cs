@@ -28,7 +28,7 @@ namespace OutlookAddIn1.Mail
         }
 
         public static string ProcessEncryptionBody(string template, string cid, string senderEmailAddress,
-            CaldeDorMailItem fMailItem)
+            CaldeDorMailItem caldeDorMailItem)
         {
             string link = LinkUtil.Instance.getLink();
             if (template.Contains(MailPlaceholders.CID))
@@ -49,7 +49,7 @@ namespace OutlookAddIn1.Mail
 
             template = template.Replace(MailPlaceholders.FROM, senderEmailAddress)
                 .Replace(MailPlaceholders.URL, LinkUtil.Instance.getRawLink())
-                .Replace(MailPlaceholders.DATE, fMailItem.RightPanel.ReturnMaxDaysStoreAmountDate());
+                .Replace(MailPlaceholders.DATE, caldeDorMailItem.RightPanel.ReturnMaxDaysStoreAmountDate());
 
             return template;
         }

@@ -78,13 +78,13 @@ namespace OutlookAddIn1.Restore
         /// Writes the restore id (the transfer id) into the body, once, so the sent mail can be
         /// restored when it arrives in Sent Items.
         /// </summary>
-        public static void UpdateMailItemForRestore(CaldeDorMailItem fMailItem)
+        public static void UpdateMailItemForRestore(CaldeDorMailItem caldeDorMailItem)
         {
-            string body = fMailItem.MailItem.HTMLBody ?? "";
-            if (body.Contains(IDENTIFIER) || string.IsNullOrEmpty(fMailItem.TransferId)) return;
+            string body = caldeDorMailItem.MailItem.HTMLBody ?? "";
+            if (body.Contains(IDENTIFIER) || string.IsNullOrEmpty(caldeDorMailItem.TransferId)) return;
 
-            fMailItem.MailItem.HTMLBody = InsertHidden(body, IDENTIFIER + fMailItem.TransferId.PadRight(RESTORE_ID_LENGTH), "", true);
-            EventLogger.LogDebug("Restore id written into the mail body.", fMailItem.TransferId);
+            caldeDorMailItem.MailItem.HTMLBody = InsertHidden(body, IDENTIFIER + caldeDorMailItem.TransferId.PadRight(RESTORE_ID_LENGTH), "", true);
+            EventLogger.LogDebug("Restore id written into the mail body.", caldeDorMailItem.TransferId);
         }
 
         /// <summary>

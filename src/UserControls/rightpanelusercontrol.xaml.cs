@@ -124,7 +124,7 @@ namespace OutlookAddIn1.UserControls
         /// before any of them is shown, and colours and translations are applied only after the
         /// early returns for no form, no mail item or no server.
         /// </summary>
-        public void Configure(CaldeDorMailItem fMailItem)
+        public void Configure(CaldeDorMailItem caldeDorMailItem)
         {
             // Failing to focus the mail item is only logged, so configuration continues.
             try
@@ -147,13 +147,13 @@ namespace OutlookAddIn1.UserControls
             SelectionPage.RightPanelUserControl = this;
             // The close button is shown only when a mail item exists; the invite-only view (null
             // item) keeps it hidden here.
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
                 CloseButton.Visibility = Visibility.Visible;
             }
                 
             // With a null item the null-conditional passes null on to GetSenderSMTPAddress.
-            CurrentUserEmailAdress = MailUtil.GetSenderSMTPAddress(fMailItem?.MailItem);
+            CurrentUserEmailAdress = MailUtil.GetSenderSMTPAddress(caldeDorMailItem?.MailItem);
 
             Sender.Sender.Instance.SetEmailAddres(CurrentUserEmailAdress);
 
@@ -224,19 +224,19 @@ namespace OutlookAddIn1.UserControls
             // If this mail item already had a panel and this is not a reconnect pass, the old
             // panel is hidden and marked so Deconfigure does not hide it again; on a reconnect
             // pass the flag is consumed and the panel is kept.
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
-                if (fMailItem.RightPanel != null && !RestartConnection)
+                if (caldeDorMailItem.RightPanel != null && !RestartConnection)
                 {
-                    fMailItem.RightPanel.Hide();
-                    fMailItem.IsOldRightPanelHidden = true;
+                    caldeDorMailItem.RightPanel.Hide();
+                    caldeDorMailItem.IsOldRightPanelHidden = true;
                 } else
                 {
                     RestartConnection = false;
-                    fMailItem.IsOldRightPanelHidden = false;
+                    caldeDorMailItem.IsOldRightPanelHidden = false;
                 }
 
-                CaldeDorMailItem = fMailItem;
+                CaldeDorMailItem = caldeDorMailItem;
                 CaldeDorMailItem.RightPanel = rightPanel;
             } else
             {
@@ -289,8 +289,8 @@ namespace OutlookAddIn1.UserControls
 
             ((ADXTopbar)AddinExpress.OL.ADXOlFormsManager.CurrentInstance.Items[1].GetCurrentForm()).Visible = false;
 
-            HomePage.Configure(fMailItem);
-            ProgressBarPage.FMailItem = fMailItem;
+            HomePage.Configure(caldeDorMailItem);
+            ProgressBarPage.CaldeDorMailItem = caldeDorMailItem;
 
             // An invalid licence replaces whatever page was chosen above with the invalid-licence
             // page.
@@ -471,7 +471,7 @@ namespace OutlookAddIn1.UserControls
             }
 
             ((ADXTopbar)AddinExpress.OL.ADXOlFormsManager.CurrentInstance.Items[1].GetCurrentForm()).Visible = false;
-            this.ProgressBarPage.FMailItem = this.CaldeDorMailItem;
+            this.ProgressBarPage.CaldeDorMailItem = this.CaldeDorMailItem;
             // ContextIdle priority lets pending input and rendering finish before the panel is
             // rebuilt.
             this.Dispatcher.Invoke(() => {

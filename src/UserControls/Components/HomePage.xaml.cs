@@ -79,7 +79,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// </summary>
         public List<string> LinkRecipients { get; private set; } = new List<string>();
 
-        private CaldeDorMailItem fMailItem;
+        private CaldeDorMailItem caldeDorMailItem;
         private bool secondMethodShown;
         private bool sharedAccessCodeAvailable;
         private int lastDownloadAmount = 1;
@@ -100,11 +100,11 @@ namespace OutlookAddIn1.UserControls.Components
         /// <summary>
         /// Fills the page for the mail item from its DownloadSettings and the CaldeDor settings.
         /// </summary>
-        public void Configure(CaldeDorMailItem fMailItem)
+        public void Configure(CaldeDorMailItem caldeDorMailItem)
         {
-            this.fMailItem = fMailItem;
-            CurrentUserEmailAdress = MailUtil.GetSenderSMTPAddress(fMailItem.MailItem);
-            DownloadSettings downloadSettings = fMailItem.DownloadSettings;
+            this.caldeDorMailItem = caldeDorMailItem;
+            CurrentUserEmailAdress = MailUtil.GetSenderSMTPAddress(caldeDorMailItem.MailItem);
+            DownloadSettings downloadSettings = caldeDorMailItem.DownloadSettings;
 
             VerificationOptions options = CaldeDor.PluginSettingsV2.RecipientVerificationOptions ?? new VerificationOptions();
             verificationExplanations = options.verificationMethodsExplanation;
@@ -132,7 +132,7 @@ namespace OutlookAddIn1.UserControls.Components
             invalidRecipientNumbers.Clear();
             if (IsChosen(SMS))
             {
-                SyncRecipientRows(fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem));
+                SyncRecipientRows(caldeDorMailItem.RecipientManager.GetTransferRecipients(caldeDorMailItem.MailItem));
             }
 
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
@@ -342,7 +342,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// </summary>
         private async Task RefreshSharedAccessCodeAvailabilityAsync()
         {
-            CaldeDorMailItem mailItem = fMailItem ?? RightPanelUserControl?.CaldeDorMailItem;
+            CaldeDorMailItem mailItem = caldeDorMailItem ?? RightPanelUserControl?.CaldeDorMailItem;
             if (mailItem == null)
             {
                 return;
@@ -427,13 +427,13 @@ namespace OutlookAddIn1.UserControls.Components
         private void VerificationMethodChanged()
         {
             EventLogger.LogDebug("Verification methods chosen: " + VerificationMethod + ", " + VerificationMethod2, "");
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
-                fMailItem.DownloadSettings.VerificationMethod = VerificationMethod;
-                fMailItem.DownloadSettings.VerificationMethod2 = VerificationMethod2;
+                caldeDorMailItem.DownloadSettings.VerificationMethod = VerificationMethod;
+                caldeDorMailItem.DownloadSettings.VerificationMethod2 = VerificationMethod2;
                 if (IsChosen(SMS))
                 {
-                    SyncRecipientRows(fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem));
+                    SyncRecipientRows(caldeDorMailItem.RecipientManager.GetTransferRecipients(caldeDorMailItem.MailItem));
                 }
             }
             UpdateVerificationView();
@@ -510,9 +510,9 @@ namespace OutlookAddIn1.UserControls.Components
                 password_hinttext.Visibility = Visibility.Visible;
             }
 
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
-                fMailItem.DownloadSettings.Password = password;
+                caldeDorMailItem.DownloadSettings.Password = password;
             }
 
             if (VerificationMethod == PASSWORD)
@@ -549,9 +549,9 @@ namespace OutlookAddIn1.UserControls.Components
                 PasswordRule rule = rules[i];
                 bool ok = evaluation.PerRule[i].Ok;
 
-                if (fMailItem?.PasswordValidator != null)
+                if (caldeDorMailItem?.PasswordValidator != null)
                 {
-                    fMailItem.PasswordValidator.rulesDictionary[rule.DisplayName] = ok;
+                    caldeDorMailItem.PasswordValidator.rulesDictionary[rule.DisplayName] = ok;
                 }
 
                 PasswordRulesStackPanel.Children.Add(new TextBlock
@@ -755,20 +755,20 @@ namespace OutlookAddIn1.UserControls.Components
         {
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
             lastDownloadAmount = ShowAmount(DownLoadAmountText, MinusCanvas, PlusCanvas, amount, availability.TimesDownloadable, availability.TimesDownloadableEditable);
-            fMailItem.DownloadSettings.NumberOfTimesToDownload = DownLoadAmountText.Text;
+            caldeDorMailItem.DownloadSettings.NumberOfTimesToDownload = DownLoadAmountText.Text;
         }
 
         private void SetDaysAmount(int amount)
         {
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
             lastDaysAmount = ShowAmount(DownLoadAmountTextDate, MinusCanvasDate, PlusCanvasDate, amount, availability.DaysAvailable, availability.DaysAvailableEditable);
-            fMailItem.DownloadSettings.NumberOfDaysToStore = DownLoadAmountTextDate.Text;
+            caldeDorMailItem.DownloadSettings.NumberOfDaysToStore = DownLoadAmountTextDate.Text;
             SetDateAndTime();
         }
 
         private void DownLoadAmountText_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
                 SetDownloadAmount(BoundedAmount.ParseOr(DownLoadAmountText.Text, lastDownloadAmount));
             }
@@ -776,7 +776,7 @@ namespace OutlookAddIn1.UserControls.Components
 
         private void DownLoadAmountTextDate_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (fMailItem != null)
+            if (caldeDorMailItem != null)
             {
                 SetDaysAmount(BoundedAmount.ParseOr(DownLoadAmountTextDate.Text, lastDaysAmount));
             }
@@ -847,12 +847,12 @@ namespace OutlookAddIn1.UserControls.Components
             LinkProgressStackPanel.Visibility = Visibility.Visible;
 
             EventLogger.LogInfo("Generate link button pressed.", "");
-            List<TransferRecipient> recipients = fMailItem.RecipientManager.GetTransferRecipients(fMailItem.MailItem);
+            List<TransferRecipient> recipients = caldeDorMailItem.RecipientManager.GetTransferRecipients(caldeDorMailItem.MailItem);
             LinkRecipients = recipients.Select(recipient => recipient.MailAddress).ToList();
-            EmailActions.ProcessGenerateLink(fMailItem, recipients);
+            EmailActions.ProcessGenerateLink(caldeDorMailItem, recipients);
 
             // The checks before the upload stopped it (they tell the user why).
-            if (!fMailItem.BusySending)
+            if (!caldeDorMailItem.BusySending)
             {
                 ButtonLinkGeneratedPressed = false;
                 OnButtonCheck();
@@ -862,7 +862,7 @@ namespace OutlookAddIn1.UserControls.Components
         private void CancelTransferButton_Click(object sender, RoutedEventArgs e)
         {
             ButtonLinkGeneratedPressed = false;
-            fMailItem.RightPanel.Cancel();
+            caldeDorMailItem.RightPanel.Cancel();
         }
 
         /// <summary>
@@ -874,7 +874,7 @@ namespace OutlookAddIn1.UserControls.Components
             EventLogger.LogInfo("Download link generated.", "");
             linkGeneratedSuccesful = true;
             ButtonLinkGeneratedPressed = false;
-            fMailItem.BusySending = false;
+            caldeDorMailItem.BusySending = false;
             OnButtonCheck();
         }
 

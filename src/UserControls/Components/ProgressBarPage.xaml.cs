@@ -13,7 +13,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// <summary>
         /// The mail item of the panel; its right panel cancels the send.
         /// </summary>
-        public CaldeDorMailItem FMailItem { get; set; }
+        public CaldeDorMailItem CaldeDorMailItem { get; set; }
 
         public ProgressBarPage()
         {
@@ -36,7 +36,7 @@ namespace OutlookAddIn1.UserControls.Components
 
         private void CancelTransferButton_Click(object sender, RoutedEventArgs e)
         {
-            FMailItem.RightPanel.Cancel();
+            CaldeDorMailItem.RightPanel.Cancel();
         }
     }
 }

@@ -22,30 +22,30 @@ namespace OutlookAddIn1.View.V6Dialogs.UserControls
             InitializeComponent();
         }
 
-        public void Configure(CaldeDorMailItem fMailItem, bool fromInspector)
+        public void Configure(CaldeDorMailItem caldeDorMailItem, bool fromInspector)
         {
             ADXTopbar adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetCurrentForm();
             CaldeDorStatus_tb.Text = Text.SendWithCaldeDor;
-            if (adxTopbar == null && fMailItem != null)
+            if (adxTopbar == null && caldeDorMailItem != null)
             {
-                adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetForm(fMailItem.MailItem.GetInspector);
-                CaldeDorMailItem = fMailItem;
+                adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetForm(caldeDorMailItem.MailItem.GetInspector);
+                CaldeDorMailItem = caldeDorMailItem;
                 CaldeDorMailItem.TopBar = adxTopbar;
                 Console.WriteLine(((ADXForm)CaldeDorMailItem.TopBar).Visible);
-                CaldeDorMailItem.RightPanel = ((ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetForm(fMailItem.MailItem.GetInspector));
+                CaldeDorMailItem.RightPanel = ((ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetForm(caldeDorMailItem.MailItem.GetInspector));
             }
-            else if (fMailItem != null)
+            else if (caldeDorMailItem != null)
             {
-                if (fMailItem.TopBar != null && fromInspector )
+                if (caldeDorMailItem.TopBar != null && fromInspector )
                 {
-                    fMailItem.TopBar.Hide();
-                    fMailItem.IsOldTopBarHidden = true;
+                    caldeDorMailItem.TopBar.Hide();
+                    caldeDorMailItem.IsOldTopBarHidden = true;
                 }
                 else
                 {
-                    fMailItem.IsOldTopBarHidden = false;
+                    caldeDorMailItem.IsOldTopBarHidden = false;
                 }
-                CaldeDorMailItem = fMailItem;
+                CaldeDorMailItem = caldeDorMailItem;
                 //set in-mem TopBar to the new instance
                 CaldeDorMailItem.TopBar = adxTopbar;
                 
