@@ -36,8 +36,8 @@ namespace OutlookAddIn1.AddressBook
                     string fileContent = File.ReadAllText(addressBookFilePath);
                     if (!string.IsNullOrEmpty(fileContent))
                     {
-                        string deserializedContent = EncryptUtil.DecryptString(fileContent, GetEncryptionPassword());
-                        addressBookDictionary = JsonConvert.DeserializeObject<Dictionary<string, Contact>>(deserializedContent);
+                        string decryptedContent = EncryptUtil.DecryptString(fileContent, GetEncryptionPassword());
+                        addressBookDictionary = JsonConvert.DeserializeObject<Dictionary<string, Contact>>(decryptedContent);
                     }
                 }
             }

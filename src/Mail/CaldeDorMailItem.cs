@@ -49,19 +49,15 @@ namespace OutlookAddIn1.Mail
                 if (errorDialog == null || !errorDialog.IsActive)
                 {
                     errorDialog = new CaldeDorDialog();
-                    return errorDialog;
                 }
-                else
-                {
-                    return errorDialog;
-                }
+                return errorDialog;
             }
             set => errorDialog = value;
         }
 
         //An object used to lock and make it thread safe when reading and writing
         //the Sent and BusySending status.
-        private static readonly object _object = new object();
+        private static readonly object sendStateLock = new object();
 
         public Ribbon Ribbon { get => ribbon; set => ribbon = value; }
 
@@ -90,14 +86,7 @@ namespace OutlookAddIn1.Mail
         /// </summary>
         public void SetSendWithCaldeDorDefaults()
         {
-            if (Config.Instance.ForceUseCaldeDorForMessageAndAttachments || Config.Instance.SetDefaultUseCaldeDorForAttachments)
-            {
-                SendEncrypted = true;
-            }
-            else
-            {
-                SendEncrypted = false;
-            }
+            SendEncrypted = Config.Instance.ForceUseCaldeDorForMessageAndAttachments || Config.Instance.SetDefaultUseCaldeDorForAttachments;
             EventLogger.LogInfo("Set CaldeDor defaults for the Ribbon. SendEncrypted: " + SendEncrypted.ToString(), "");
         }
 
@@ -229,18 +218,11 @@ namespace OutlookAddIn1.Mail
         /// <returns></returns>
         public static bool MailItemEmpty(MailItem mailItem)
         {
-            bool empty = false;
-
             string subject = mailItem.Subject;
             string body = mailItem.Body;
             Recipients recipients = mailItem.Recipients;
 
-            if (string.IsNullOrEmpty(subject) && string.IsNullOrWhiteSpace(body) && recipients.Count == 0)
-            {
-                empty = true;
-            }
-
-            return empty;
+            return string.IsNullOrEmpty(subject) && string.IsNullOrWhiteSpace(body) && recipients.Count == 0;
         }
 
         /// <summary>
@@ -250,14 +232,14 @@ namespace OutlookAddIn1.Mail
         {
             get
             {
-                lock (_object)
+                lock (sendStateLock)
                 {
                     return sent;
                 }
             }
             set
             {
-                lock (_object)
+                lock (sendStateLock)
                 {
                     sent = value;
                 }
@@ -271,14 +253,14 @@ namespace OutlookAddIn1.Mail
         {
             get
             {
-                lock (_object)
+                lock (sendStateLock)
                 {
                     return busySending;
                 }
             }
             set
             {
-                lock (_object)
+                lock (sendStateLock)
                 {
                     busySending = value;
                 }

@@ -12,22 +12,21 @@ namespace OutlookAddIn1.Mail
 
         public static void SetInitialMailItemHash(CaldeDorMailItem caldeDorMailItem)
         {
-            var mailHash = GetCurrentMailHash(caldeDorMailItem, caldeDorMailItem.MailItem).ToString().Trim();
+            var mailHash = GetCurrentMailHash(caldeDorMailItem, caldeDorMailItem.MailItem).Trim();
             UserPropertyUtil.CreateOrUpdate(caldeDorMailItem.MailItem, UserPropertyName.MAIL_HASH, mailHash);
         }
 
         //Generates an MD5 hash from the recipients and the content of the message
-        public static string GetCurrentMailHash(CaldeDorMailItem MailItem, MailItem item)
+        public static string GetCurrentMailHash(CaldeDorMailItem caldeDorMailItem, MailItem item)
         {
             string value = "";
             //Take recipients, ID, subject and body and get a hash
             try{
                 string recs ="";
-                var recipients =item.Recipients;
-                foreach (Microsoft.Office.Interop.Outlook.Recipient r in recipients) {
+                foreach (Microsoft.Office.Interop.Outlook.Recipient r in item.Recipients) {
                     recs +=r.Address;
                 }
-                value = string.Format("{0}{1}{2}{3}", recs, MailItem.ID, item.Subject, item.Body).Trim(); //Mail hash is from the recipients, the ID, the subject and the body
+                value = string.Format("{0}{1}{2}{3}", recs, caldeDorMailItem.ID, item.Subject, item.Body).Trim(); //Mail hash is from the recipients, the ID, the subject and the body
             } catch (System.Runtime.InteropServices.COMException){}
             try
             {

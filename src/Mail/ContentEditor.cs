@@ -31,8 +31,7 @@ namespace OutlookAddIn1.Mail
                         caldeDorMailItem.MailItem.Subject = string.IsNullOrEmpty(uploadSuccessSubject) ? " " : uploadSuccessSubject;
                     }
 
-                    string body = CaldeDor.PluginSettingsV2.MailTemplateBody;
-                    caldeDorMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessEncryptionBody(body,
+                    caldeDorMailItem.MailItem.HTMLBody = PlaceholderReplacer.ProcessEncryptionBody(CaldeDor.PluginSettingsV2.MailTemplateBody,
                         transferModel.ConversationId, senderEmailAdress, caldeDorMailItem);
                     caldeDorMailItem.RightPanel.DisableCancelButton();
 

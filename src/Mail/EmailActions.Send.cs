@@ -169,11 +169,11 @@ namespace OutlookAddIn1.Mail
         /// download settings chosen in the right panel.
         /// </summary>
         /// <param name="item">The mail whose sending raised ItemSend; null when only a link is generated.</param>
-        /// <param name="encrypted">Set true when CaldeDor takes the mail or stops it, so Outlook does not
+        /// <param name="cancelSend">Set true when CaldeDor takes the mail or stops it, so Outlook does not
         /// send it itself; false when the business rules say it goes without CaldeDor.</param>
-        public static void ProcessMessage(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients, MailItem item, ref bool encrypted)
+        public static void ProcessMessage(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients, MailItem item, ref bool cancelSend)
         {
-            encrypted = true;
+            cancelSend = true;
             ADXOlRightPanel rightPanel = caldeDorMailItem.RightPanel;
 
             if (CheckMailAttachments(caldeDorMailItem)) return;
@@ -194,7 +194,7 @@ namespace OutlookAddIn1.Mail
                 if (caldeDorMailItem.NeverSendWithCaldeDor)
                 {
                     WPFDialogManager.SetDialog(Text.sendingWarning, WarningIconPath, Text.NeverSendWithCaldeDor, new VersionNumberProvider().GetVersion(), Visibility.Collapsed, Text.ok, Constants.YELLOW, "", Visibility.Collapsed);
-                    encrypted = false;
+                    cancelSend = false;
                     return;
                 }
                 if (businessRulesResult.MatchFound && CaldeDor.PluginSettingsV2.CaldeDorForAttachmentsOnly.AttachmentsOnlyEnabled)

@@ -26,17 +26,15 @@ public partial class EmailActions
 {
     public static bool CheckMailAttachments(CaldeDorMailItem caldeDorMailItem)
     {
-        var attachments_0kb = AttachmentsContain0kbFile(caldeDorMailItem);
+        var attachments_0kb = Get0kbAttachments(caldeDorMailItem);
         if (attachments_0kb.Count > 0)
         {
             EventLogger.LogCollection($"{attachments_0kb.Count} invalid attachment(s) added.", attachments_0kb);
-            var message = "";
-            if (attachments_0kb.Count > 1) message = Text.multiple0KbFiles;
-            else message = Text.single0KbFile;
+            var message = attachments_0kb.Count > 1 ? Text.multiple0KbFiles : Text.single0KbFile;
 
             WPFDialogManager.SetDialog(
                 Text.invalidAttachment,
-                "M11,15H13V17H11V15M11,7H13V13H11V7M12,2C6.47,2 2,6.5 2,12A10,10 0 0,0 12,22A10,10 0 0,0 22,12A10,10 0 0,0 12,2M12,20A8,8 0 0,1 4,12A8,8 0 0,1 12,4A8,8 0 0,1 20,12A8,8 0 0,1 12,20Z",
+                ErrorIconPath,
                 message,
                 new VersionNumberProvider().GetVersion(),
                 Visibility.Collapsed,
@@ -53,7 +51,7 @@ public partial class EmailActions
         {
             WPFDialogManager.SetDialog(
                 Text.error,
-                "M11,15H13V17H11V15M11,7H13V13H11V7M12,2C6.47,2 2,6.5 2,12A10,10 0 0,0 12,22A10,10 0 0,0 22,12A10,10 0 0,0 12,2M12,20A8,8 0 0,1 4,12A8,8 0 0,1 12,4A8,8 0 0,1 20,12A8,8 0 0,1 12,20Z",
+                ErrorIconPath,
                 Text.RichTextBodyFormat,
                 new VersionNumberProvider().GetVersion(),
                 Visibility.Collapsed,
@@ -69,7 +67,7 @@ public partial class EmailActions
         return false;
     }
 
-    private static ISet<string> AttachmentsContain0kbFile(CaldeDorMailItem caldeDorMailItem)
+    private static ISet<string> Get0kbAttachments(CaldeDorMailItem caldeDorMailItem)
     {
         EventLogger.LogInfo($"MailItem contains {caldeDorMailItem.MailItem.Attachments.Count.ToString()} attachments.");
 
@@ -82,8 +80,8 @@ public partial class EmailActions
     
     public static void ProcessGenerateLink(CaldeDorMailItem caldeDorMailItem, List<TransferRecipient> recipients)
     {
-        var encrypted = false;
-        ProcessMessage(caldeDorMailItem, recipients, null, ref encrypted);
+        var cancelSend = false;
+        ProcessMessage(caldeDorMailItem, recipients, null, ref cancelSend);
     }
 
     private static void SentItems_ItemAdd(object Item)

@@ -29,7 +29,7 @@ namespace OutlookAddIn1.Mail
                 }
                 else
                 {
-                    EventLogger.LogDebug($@"Explorer_InlineResponseClose event handler tried to retrieve the corresponding mailItem: " + this, "");
+                    EventLogger.LogDebug("Explorer_InlineResponseClose event handler tried to retrieve the corresponding mailItem: " + this, "");
 
 
                     UserPropertyUtil.GetValue(MailItem, UserPropertyName.MAIL_HASH);
@@ -64,16 +64,16 @@ namespace OutlookAddIn1.Mail
 
         public MailItemWrapper ChangeType()
         {
-            MailItemWrapper mItem = (MailItemWrapper)MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(this.MailItem, this.Ribbon, this.ID, null);
+            MailItemWrapper mailItemWrapper = (MailItemWrapper)MailItemWrapperFactory.Instance.CreateCaldeDorMailItemWrapper(this.MailItem, this.Ribbon, this.ID, null);
 
-            mItem.SendEncrypted = this.SendEncrypted;
-            mItem.Sent = this.Sent;
-            mItem.DownloadSettings = this.DownloadSettings;
-            mItem.LanguageSettings = this.LanguageSettings;
-            mItem.AttachmentManager = this.AttachmentManager;
-            mItem.ContactManager = this.ContactManager;
-            mItem.MailActionManager = this.MailActionManager;
-            mItem.RecipientManager = this.RecipientManager;
+            mailItemWrapper.SendEncrypted = this.SendEncrypted;
+            mailItemWrapper.Sent = this.Sent;
+            mailItemWrapper.DownloadSettings = this.DownloadSettings;
+            mailItemWrapper.LanguageSettings = this.LanguageSettings;
+            mailItemWrapper.AttachmentManager = this.AttachmentManager;
+            mailItemWrapper.ContactManager = this.ContactManager;
+            mailItemWrapper.MailActionManager = this.MailActionManager;
+            mailItemWrapper.RecipientManager = this.RecipientManager;
 
             bool found = false;
             int index = 0;
@@ -90,14 +90,14 @@ namespace OutlookAddIn1.Mail
             if (found)
             {
                 ApplicationManager.CaldeDorMailItems.RemoveAt(index);
-                ApplicationManager.CaldeDorMailItems.Add(mItem);
+                ApplicationManager.CaldeDorMailItems.Add(mailItemWrapper);
             }
 
 
             this.RemoveEventHandlers();
 
 
-            return mItem;
+            return mailItemWrapper;
         }
 
     }

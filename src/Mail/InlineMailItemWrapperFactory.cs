@@ -11,22 +11,22 @@ namespace OutlookAddIn1.Mail
     {
         public override CaldeDorMailItem CreateCaldeDorMailItemWrapper(Microsoft.Office.Interop.Outlook.MailItem item, Ribbon ribbon, string id, Microsoft.Office.Interop.Outlook.Explorer explorer)
         {
-            InlineMailItemWrapper mailItem = new InlineMailItemWrapper(item, ribbon ?? new Ribbon(), id, explorer);
-            mailItem.AddEventHandlers();
-            mailItem.ApplySavedSettings();
-            mailItem.Ribbon.RegisterObserver(mailItem);
+            InlineMailItemWrapper wrapper = new InlineMailItemWrapper(item, ribbon ?? new Ribbon(), id, explorer);
+            wrapper.AddEventHandlers();
+            wrapper.ApplySavedSettings();
+            wrapper.Ribbon.RegisterObserver(wrapper);
 
-            ApplicationManager.AddMailItem(mailItem);
-            ApplicationManager.Instance.OpenedEmailIds.Add(mailItem.ID);
+            ApplicationManager.AddMailItem(wrapper);
+            ApplicationManager.Instance.OpenedEmailIds.Add(wrapper.ID);
 
-            EventLogger.LogDebug($"Constructed new InlineMailItemWrapper with ID: {mailItem.ID}");
+            EventLogger.LogDebug($"Constructed new InlineMailItemWrapper with ID: {wrapper.ID}");
 
             if (Ribbon.ribbon != null)
             {
                 Ribbon.ribbon.Invalidate();
             }
 
-            return mailItem;
+            return wrapper;
         }
 
         private static InlineMailItemWrapperFactory instance = null;

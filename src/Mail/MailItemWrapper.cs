@@ -23,12 +23,12 @@ namespace OutlookAddIn1.Mail
         {
             using (var key = Registry.CurrentUser.CreateSubKey(@"Software\CaldeDor\"))
             {
-                if (key.GetValue($@"DoNotShow0kbMessageDialogAgain") == null)
+                if (key.GetValue("DoNotShow0kbMessageDialogAgain") == null)
                 {
                     ClientToRegistryRegexController.WriteKeyToRegistry("DoNotShow0kbMessageDialogAgain", "False");
                 }
 
-                if (!BusySending && key.GetValue($@"DoNotShow0kbMessageDialogAgain").Equals(@"False"))
+                if (!BusySending && key.GetValue("DoNotShow0kbMessageDialogAgain").Equals("False"))
                 {
                     var newDialog = new CaldeDorDialog();
                     newDialog.SetDialog(Text.sendingWarning, "M12,2L1,21H23M12,6L19.53,19H4.47M11,10V14H13V10M11,16V18H13V16", GetDraftWarningMessage(), new VersionNumberProvider().GetVersion(), Visibility.Collapsed, Text.ok, Constants.YELLOW, "", Visibility.Visible);
@@ -47,8 +47,7 @@ namespace OutlookAddIn1.Mail
             List<string> removedFileNames = new List<string>();
             AttachmentManager.RibbonFileNames.ForEach((string filename) =>
             {
-                var info = new System.IO.FileInfo(filename);
-                removedFileNames.Add(info.Name);
+                removedFileNames.Add(new System.IO.FileInfo(filename).Name);
             });
 
             return Text.DraftWarning.Replace("[FILES]", string.Join(", ", removedFileNames));
@@ -121,7 +120,7 @@ namespace OutlookAddIn1.Mail
                 {
                     if (key != null)
                     {
-                        var dialogSetting = key.GetValue($@"DoNotShowSavedMessageDialogAgain");
+                        var dialogSetting = key.GetValue("DoNotShowSavedMessageDialogAgain");
 
                         if (dialogSetting != null)
                         {
@@ -159,12 +158,12 @@ namespace OutlookAddIn1.Mail
                 //Show the draft warning dialog, unless the user turned it off
                 using (var key = Registry.CurrentUser.CreateSubKey(@"Software\CaldeDor\"))
                 {
-                    if (key.GetValue($@"DoNotShowDraftWarningDialogAgain") == null)
+                    if (key.GetValue("DoNotShowDraftWarningDialogAgain") == null)
                     {
                         ClientToRegistryRegexController.WriteKeyToRegistry("DoNotShowDraftWarningDialogAgain", "False");
                     }
 
-                    if (!BusySending && !key.GetValue($@"DoNotShowDraftWarningDialogAgain").Equals(@"True"))
+                    if (!BusySending && !key.GetValue("DoNotShowDraftWarningDialogAgain").Equals("True"))
                     {
                         var newDialog = new CaldeDorDialog();
                         newDialog.SetDialog(Text.sendingWarning, "M12,2L1,21H23M12,6L19.53,19H4.47M11,10V14H13V10M11,16V18H13V16", GetDraftWarningMessage(), new VersionNumberProvider().GetVersion(), Visibility.Collapsed, Text.ok, Constants.YELLOW, "", Visibility.Visible);
@@ -179,7 +178,7 @@ namespace OutlookAddIn1.Mail
 
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\CaldeDor\"))
                 {
-                    if (key.GetValue($@"DoNotShowAddRecipientDialogAgain") == null)
+                    if (key.GetValue("DoNotShowAddRecipientDialogAgain") == null)
                     {
                         ClientToRegistryRegexController.WriteKeyToRegistry("DoNotShowAddRecipientDialogAgain", "False");
                     }
@@ -218,13 +217,13 @@ namespace OutlookAddIn1.Mail
             {
                 if (!ApplicationManager.Instance.CaldeDorLoaded)
                 {
-                    EventLogger.LogDebug($@"CaldeDor plugin has not loaded yet. Tyring to load now.");
+                    EventLogger.LogDebug("CaldeDor plugin has not loaded yet. Tyring to load now.");
                     ApplicationManager.Instance.CaldeDor.LoadCaldeDorPlugin().Wait();
                 }
 
                 Ribbon.ribbon.Invalidate();
 
-                EventLogger.LogInfo($"Invalidated ribbon!");
+                EventLogger.LogInfo("Invalidated ribbon!");
             }
         }
     }

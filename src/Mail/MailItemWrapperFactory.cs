@@ -6,25 +6,25 @@ namespace OutlookAddIn1.Mail
 {
     public class MailItemWrapperFactory : CaldeDorMailItemWrapperFactory
     {
-        public override CaldeDorMailItem CreateCaldeDorMailItemWrapper(Microsoft.Office.Interop.Outlook.MailItem item, Ribbon rib, string id, Microsoft.Office.Interop.Outlook.Explorer exp)
+        public override CaldeDorMailItem CreateCaldeDorMailItemWrapper(Microsoft.Office.Interop.Outlook.MailItem item, Ribbon rib, string id, Microsoft.Office.Interop.Outlook.Explorer explorer)
         {
-            Ribbon ribbon = rib != null ? rib : new Ribbon();
-            var mailItem = string.IsNullOrEmpty(id) ? new MailItemWrapper(item, ribbon, null) : new MailItemWrapper(item, ribbon, id);
-            mailItem.AddEventHandlers();
-            mailItem.ApplySavedSettings();
-            mailItem.Ribbon.RegisterObserver(mailItem);
+            Ribbon ribbon = rib ?? new Ribbon();
+            var wrapper = new MailItemWrapper(item, ribbon, id);
+            wrapper.AddEventHandlers();
+            wrapper.ApplySavedSettings();
+            wrapper.Ribbon.RegisterObserver(wrapper);
 
-            SetInitialMailItemHash(mailItem);
-            ApplicationManager.AddMailItem(mailItem);
+            SetInitialMailItemHash(wrapper);
+            ApplicationManager.AddMailItem(wrapper);
 
-            EventLogger.LogDebug($"Constructed new MailItemWrapper with ID: {mailItem.ID}");
+            EventLogger.LogDebug($"Constructed new MailItemWrapper with ID: {wrapper.ID}");
 
             if (Ribbon.ribbon != null)
             {
                 Ribbon.ribbon.Invalidate();
             }
 
-            return mailItem;
+            return wrapper;
         }
 
         private static MailItemWrapperFactory instance = null;

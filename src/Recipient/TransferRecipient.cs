@@ -58,16 +58,7 @@ namespace OutlookAddIn1.Recipient
         /// <returns></returns>
         public string GetApiString(bool smsVerification)
         {
-            var value = "";
-            if (!smsVerification)
-            {
-                value = MailAddress;
-            }
-            else
-            {
-                value = MailAddress + "|" + MobileNumber;
-            }
-            return value;
+            return smsVerification ? MailAddress + "|" + MobileNumber : MailAddress;
         }
     }
 }
