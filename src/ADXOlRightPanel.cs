@@ -70,9 +70,9 @@ namespace OutlookAddIn1
 
         private void ADXOlRightPanel_ADXAfterFormShow()
         {
-            Explorer ex = Globals.CaldeDor.Application.ActiveExplorer();
-            Console.WriteLine(ex.CurrentFolder.Name);
-            var name = ex.CurrentFolder.Name;
+            Explorer explorer = Globals.CaldeDor.Application.ActiveExplorer();
+            Console.WriteLine(explorer.CurrentFolder.Name);
+            var name = explorer.CurrentFolder.Name;
             // Outside the Drafts folder (named in Outlook's language), only a ribbon press keeps the
             // panel up; an inline-message press alone is not enough there.
             if (!name.Equals(Globals.CaldeDor.Application.Session.GetDefaultFolder(OlDefaultFolders.olFolderDrafts).Name) && !RibbonPressed)
@@ -152,10 +152,9 @@ namespace OutlookAddIn1
             // DateTime.Parse uses the current culture and throws FormatException if the text
             // cannot be parsed; in the output format, "/" is replaced by the culture's date
             // separator.
-            var date = DateTime.Parse(
+            return DateTime.Parse(
                     rightPanelUserControl1.HomePage.DateTextBlock.Text)
                 .ToString("dd/MM/yyyy");
-            return date;
         }
 
         public string ReturnVerificationMethod()
@@ -196,7 +195,7 @@ namespace OutlookAddIn1
         }
         public string GetGeneratedLink()
         {
-            return rightPanelUserControl1.HomePage.PassWordLinkText.Text;
+            return rightPanelUserControl1.HomePage.GeneratedLinkText.Text;
         }
         public List<string> GetLinkRecipients()
         {
@@ -211,9 +210,9 @@ namespace OutlookAddIn1
             rightPanelUserControl1.HomePage.OnButtonCheck();
         }
 
-        public void SetLinkPassWordText(string password)
+        public void SetGeneratedLinkText(string link)
         {
-            rightPanelUserControl1.HomePage.PassWordLinkText.Text = password;
+            rightPanelUserControl1.HomePage.GeneratedLinkText.Text = link;
         }
 
         public List<bool> PassWordVerificationValidList()
@@ -284,8 +283,7 @@ namespace OutlookAddIn1
                     }
                     else
                     {
-                        var size = ConvertToSize(value) + " / " + ConvertToSize(filesSize);
-                        rightPanelUserControl1.ProgressBarPage.Size_tb.Text = size;
+                        rightPanelUserControl1.ProgressBarPage.Size_tb.Text = ConvertToSize(value) + " / " + ConvertToSize(filesSize);
                     }
                 })
                 , System.Windows.Threading.DispatcherPriority.Loaded

@@ -42,11 +42,11 @@ namespace OutlookAddIn1
         {
             if (inviteId != null && inviteId.Length > 10 && content.Contains(inviteId))
             {
-                EventLogger.LogDebug("Determine if MailItem has Invite: "+true.ToString(), ""); 
+                EventLogger.LogDebug("Determine if MailItem has Invite: True", ""); 
                 return true;
             }
 
-            EventLogger.LogDebug("Determine if MailItem has Invite: " + false.ToString(), "");
+            EventLogger.LogDebug("Determine if MailItem has Invite: False", "");
             return false;
         }
 
@@ -60,29 +60,29 @@ namespace OutlookAddIn1
             EventLogger.LogInfo("Determine if MailItem needs SEND_ATTACHMENTS", "");
             if (!HasValidAttachments(caldeDorMailItem))
             {
-                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + false.ToString(), "");
+                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: False", "");
                 return false;
             }
 
             if (CompanyWantsToSendWithCaldeDor(caldeDorMailItem) || Restore.MailRestoreManager.IsRestoredAttachmentMailItem(caldeDorMailItem.MailItem.HTMLBody) || 
                 Config.Instance.ForceUseCaldeDorForAttachments || Config.Instance.ForceUseCaldeDorForMessageAndAttachments)
             {
-                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + true.ToString(), "");
+                EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: True", "");
                 return true;
             }
 
-            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: " + false.ToString(), "");
+            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments: False", "");
             return false;
         }
 
         public static bool HasValidAttachments(Mail.CaldeDorMailItem caldeDorMailItem)
         {
-            bool moreThanOneAttachment = caldeDorMailItem.MailItem.Attachments.Count > 0;
+            bool hasAttachments = caldeDorMailItem.MailItem.Attachments.Count > 0;
             bool attachmentsNotInDefaulSkipList = !AllAttachmentsInSkipList(caldeDorMailItem.MailItem);
 
-            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments. MoreThanOneAttachment is: " + moreThanOneAttachment.ToString() + " and " +
-                " attachmentsNotInDefaulSkipList is: " + attachmentsNotInDefaulSkipList.ToString(), "");
-            return moreThanOneAttachment & attachmentsNotInDefaulSkipList;
+            EventLogger.LogDebug("Determine if MailItem has CaldeDor attachments. MoreThanOneAttachment is: " + hasAttachments + " and " +
+                " attachmentsNotInDefaulSkipList is: " + attachmentsNotInDefaulSkipList, "");
+            return hasAttachments && attachmentsNotInDefaulSkipList;
         }
 
         private static bool AllAttachmentsInSkipList(Microsoft.Office.Interop.Outlook.MailItem mailItem)
@@ -141,8 +141,7 @@ namespace OutlookAddIn1
                     {
                         string tempPath = Restore.FileLocations.FC_TEMP_FOLDER + attachment.FileName;
                         attachment.SaveAsFile(tempPath);
-                        FileInfo tempFile = new FileInfo(tempPath);
-                        size = tempFile.Length;
+                        size = new FileInfo(tempPath).Length;
                         File.Delete(tempPath);
                     }
                     catch (Exception e)

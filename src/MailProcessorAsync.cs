@@ -62,7 +62,7 @@ namespace OutlookAddIn1
         public async Task Process()
         {
             adxolRightPanel = CaldeDorMailItem.RightPanel;
-            EventLogger.LogInfo($"Processing mail item", "");
+            EventLogger.LogInfo("Processing mail item", "");
             try
             {
                 LinkUtil.Instance.GenerateCaldeDorLink(CaldeDor.PluginSettingsV2.Hostname, TransferId, TransferRecipients);
@@ -81,7 +81,7 @@ namespace OutlookAddIn1
                     {
                         this.currentDisPatcher.Invoke(async () =>
                         {
-                            adxolRightPanel.SetLinkPassWordText(LinkUtil.Instance.getRawLink());
+                            adxolRightPanel.SetGeneratedLinkText(LinkUtil.Instance.getRawLink());
                             adxolRightPanel.SetLinkGeneratedSuccesful();
                         }, DispatcherPriority.ContextIdle);
                     }
@@ -120,7 +120,7 @@ namespace OutlookAddIn1
                     if (result.GetErrorMessage() != null && result.GetErrorMessage().Length > 0)
                     {
 
-                        if (result.GetErrorMessage().Equals("IoException error"))
+                        if (result.GetErrorMessage().Equals(AttachmentProcessor.IO_EXCEPTION_ERROR))
                         {
 
                             currentDisPatcher.Invoke(() =>
@@ -196,15 +196,15 @@ namespace OutlookAddIn1
                 UserPropertyUtil.RemoveAll(CaldeDorMailItem.MailItem);
                 if (explorer != null && explorer.ActiveInlineResponse != null)
                 {
-                    EventLogger.LogDebug($"MailItem is Inline Response", "");
-                    SafeExplorer var_explorer = RedemptionManager.Instance.GetNewSafeExplorer();
-                    var_explorer.Item = explorer;
-                    var_explorer.ActiveInlineResponseSend();
-                    EventLogger.LogInfo($"Inline response sent.", "");
+                    EventLogger.LogDebug("MailItem is Inline Response", "");
+                    SafeExplorer safeExplorer = RedemptionManager.Instance.GetNewSafeExplorer();
+                    safeExplorer.Item = explorer;
+                    safeExplorer.ActiveInlineResponseSend();
+                    EventLogger.LogInfo("Inline response sent.", "");
                 }
                 else
                 {
-                    EventLogger.LogDebug($"Trying to Send Email Message", "");
+                    EventLogger.LogDebug("Trying to Send Email Message", "");
                     SendMail();
                 }
                 currentDisPatcher.Invoke(() =>
@@ -303,7 +303,7 @@ namespace OutlookAddIn1
         }
         private async void GenerateLinkButton_Click()
         {
-            adxolRightPanel.SetLinkPassWordText(LinkUtil.Instance.getRawLink());
+            adxolRightPanel.SetGeneratedLinkText(LinkUtil.Instance.getRawLink());
             adxolRightPanel.SetLinkGeneratedSuccesful();
         }
         private void SendMail_Click()

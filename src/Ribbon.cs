@@ -102,13 +102,13 @@ namespace OutlookAddIn1
         /// <param name="control"></param>
         public void Invite(IRibbonControl control)
         {
-            var page = (ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetCurrentForm();
+            var rightPanel = (ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetCurrentForm();
 
-            if (page == null)
+            if (rightPanel == null)
                 return;
-            page.RibbonPressed = true;
-            page.NavigateToInvitePage(true);
-            page.Visible = true;
+            rightPanel.RibbonPressed = true;
+            rightPanel.NavigateToInvitePage(true);
+            rightPanel.Visible = true;
         }
 
         public void ShowRightPanel(IRibbonControl control)
@@ -279,8 +279,7 @@ namespace OutlookAddIn1
                                 caldeDorDialog.ShowDialog();
                                 return;
                             }
-                            var fileInfo = new FileInfo(file);
-                            caldeDorMailItem.AttachmentManager.TotalSizeRibbonAttachments += fileInfo.Length;
+                            caldeDorMailItem.AttachmentManager.TotalSizeRibbonAttachments += new FileInfo(file).Length;
                             attach.Add(dummyFile, OlAttachmentType.olByValue, 1, file);
                             try
                             {

@@ -55,18 +55,18 @@ namespace OutlookAddIn1.Api
                 }
             }
 
-            EventLogger.LogDebug($"Constructed MetadataCreator.", "");
+            EventLogger.LogDebug("Constructed MetadataCreator.", "");
         }
 
         public Dictionary<string, string> CreateEncryptedMetadata()
         {
-            EventLogger.LogDebug($"Creating Encrypted Metadata.", "");
+            EventLogger.LogDebug("Creating Encrypted Metadata.", "");
             Dictionary<string, string> metadata = new Dictionary<string, string>();
             string version = new VersionNumberProvider().GetVersionNumber();
 
             try
             {
-                var senderMobileNumber = caldeDorMailItem.RightPanel;
+                var rightPanel = caldeDorMailItem.RightPanel;
                 caldeDorMailItem.RightPanel.GenerateLinkButtonPressed();
                 string fromName = MailUtil.GetSenderName(caldeDorMailItem.MailItem);
                 metadata.Add("fromName", fromName);
@@ -75,15 +75,15 @@ namespace OutlookAddIn1.Api
                 metadata.Add("verificationMethod1", caldeDorMailItem.DownloadSettings.VerificationMethod);
                 metadata.Add("verificationMethod2", caldeDorMailItem.DownloadSettings.VerificationMethod2);
                 metadata.Add("createLink", caldeDorMailItem.RightPanel.GenerateLinkButtonPressed().ToString());
-                bool pass = caldeDorMailItem.DownloadSettings.VerificationMethod.Equals("SMS")
+                bool useSmsVerification = caldeDorMailItem.DownloadSettings.VerificationMethod.Equals("SMS")
                     || caldeDorMailItem.DownloadSettings.VerificationMethod2.Equals("SMS");
-                if (pass)
+                if (useSmsVerification)
                 {
 
                     currentDisPatcher.Invoke(new Action(() =>
                     {
                         
-                        sender = Sender.Sender.Instance.GetEmailAddres() + "|" + senderMobileNumber.SenderMobileNumber();
+                        sender = Sender.Sender.Instance.GetEmailAddres() + "|" + rightPanel.SenderMobileNumber();
                         metadata.Add("from", sender);
                     }), System.Windows.Threading.DispatcherPriority.Loaded);
                 }
@@ -113,17 +113,17 @@ namespace OutlookAddIn1.Api
 
                 for (int i = 0; i < transferReceiverRecipients.Count; i++)
                 {
-                    metadata.Add("rec" + i, transferReceiverRecipients[i].GetApiString(pass));
+                    metadata.Add("rec" + i, transferReceiverRecipients[i].GetApiString(useSmsVerification));
                     metadata.Add("nameRec" + i, transferReceiverRecipients[i].Name);
                 }
                 for (int i = 0; i < transferCcRecipients.Count; i++)
                 {
-                    metadata.Add("cc" + i, transferCcRecipients[i].GetApiString(pass));
+                    metadata.Add("cc" + i, transferCcRecipients[i].GetApiString(useSmsVerification));
                     metadata.Add("nameCc" + i, transferCcRecipients[i].Name);
                 }
                 for (int i = 0; i < transferBccRecipients.Count; i++)
                 {
-                    metadata.Add("bcc" + i, transferBccRecipients[i].GetApiString(pass));
+                    metadata.Add("bcc" + i, transferBccRecipients[i].GetApiString(useSmsVerification));
                     metadata.Add("nameBcc" + i, transferBccRecipients[i].Name);
                 }
 
@@ -150,8 +150,8 @@ namespace OutlookAddIn1.Api
 
                 if (fileCount > 0)
                 {
-                    string fileMetalataJson = JsonConvert.SerializeObject(files.ConvertAll(file => new FileMetadata(file.Filename, file.Size)));
-                    metadata.Add("fileMetadata", fileMetalataJson);
+                    string fileMetadataJson = JsonConvert.SerializeObject(files.ConvertAll(file => new FileMetadata(file.Filename, file.Size)));
+                    metadata.Add("fileMetadata", fileMetadataJson);
                 }
             }
             catch (Exception e)
@@ -159,7 +159,7 @@ namespace OutlookAddIn1.Api
                 EventLogger.LogError($"Failed to create encrypted metadata: {e.Message}\n{e.StackTrace}\n{e.InnerException}", this.transferId);
                 throw;
             }
-            EventLogger.LogDebug($"Constructed Encrypted Metadata.", "");
+            EventLogger.LogDebug("Constructed Encrypted Metadata.", "");
             return metadata;
         }
     }

@@ -9,7 +9,7 @@ namespace OutlookAddIn1.Api
 
         public static async Task<Result<string>> GenerateID()
         {
-            EventLogger.LogDebug($"Generating CaldeDor Id.", "");
+            EventLogger.LogDebug("Generating CaldeDor Id.", "");
             string id = RandomGenerator.GenerateTransferId();
             int checkCntr = 0;
 
@@ -24,10 +24,10 @@ namespace OutlookAddIn1.Api
 
             if (!onlineIdAllowed)
             {
-                EventLogger.LogError($"CaldeDor: Unable to create unique Token, cancelling transfer! \nPlease inform your system administrator to call CaldeDor support.", "");
+                EventLogger.LogError("CaldeDor: Unable to create unique Token, cancelling transfer! \nPlease inform your system administrator to call CaldeDor support.", "");
                 return Result<string>.Error("CaldeDor: Unable to create unique Token, cancelling transfer! \nPlease inform your system administrator to call CaldeDor support.");
             }
-            EventLogger.LogDebug($"Valid Id created: " + id, "");
+            EventLogger.LogDebug("Valid Id created: " + id, "");
             return Result<string>.Success(id);
         }
     }

@@ -150,7 +150,7 @@ namespace OutlookAddIn1.UserControls.Components
 
             ButtonLinkGeneratedPressed = false;
             linkGeneratedSuccesful = false;
-            PassWordLinkText.Text = "";
+            GeneratedLinkText.Text = "";
             LinkCreationToggleButton.IsChecked = false;
             OnButtonCheck();
 
@@ -841,7 +841,7 @@ namespace OutlookAddIn1.UserControls.Components
         {
             ButtonLinkGeneratedPressed = true;
             linkGeneratedSuccesful = false;
-            PassWordLinkText.Text = "";
+            GeneratedLinkText.Text = "";
             TransferLinkDownloadButton.Visibility = Visibility.Collapsed;
             LinkGeneratedDockPanel.Visibility = Visibility.Collapsed;
             LinkProgressStackPanel.Visibility = Visibility.Visible;
@@ -866,7 +866,7 @@ namespace OutlookAddIn1.UserControls.Components
         }
 
         /// <summary>
-        /// The link is made (PassWordLinkText holds it): it is shown to copy and the mail is free
+        /// The link is made (GeneratedLinkText holds it): it is shown to copy and the mail is free
         /// to be sent.
         /// </summary>
         public void LinkGeneratedSuccesful()
@@ -880,7 +880,7 @@ namespace OutlookAddIn1.UserControls.Components
 
         private void CopyCanvas_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            Clipboard.SetText(PassWordLinkText.Text);
+            Clipboard.SetText(GeneratedLinkText.Text);
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using AddinExpress.Extensions;
 using AddinExpress.OL;
 using Microsoft.Office.Interop.Outlook;
 using OutlookAddIn1.ApplicationManagement;
@@ -31,8 +30,8 @@ namespace OutlookAddIn1.View.V6Dialogs.UserControls
                 adxTopbar = (ADXTopbar)ADXOlFormsManager.CurrentInstance.Items[1].GetForm(caldeDorMailItem.MailItem.GetInspector);
                 CaldeDorMailItem = caldeDorMailItem;
                 CaldeDorMailItem.TopBar = adxTopbar;
-                Console.WriteLine(((ADXForm)CaldeDorMailItem.TopBar).Visible);
-                CaldeDorMailItem.RightPanel = ((ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetForm(caldeDorMailItem.MailItem.GetInspector));
+                Console.WriteLine(CaldeDorMailItem.TopBar.Visible);
+                CaldeDorMailItem.RightPanel = (ADXOlRightPanel)ADXOlFormsManager.CurrentInstance.Items[0].GetForm(caldeDorMailItem.MailItem.GetInspector);
             }
             else if (caldeDorMailItem != null)
             {
@@ -81,8 +80,7 @@ namespace OutlookAddIn1.View.V6Dialogs.UserControls
                 return null;
             MailItem mailItem = inspector.CurrentItem as MailItem;
    
-            var caldeDorMailItem = ApplicationManager.GetCorrespondingCaldeDorMailItemForId(UserPropertyUtil.GetValue(mailItem, UserPropertyName.MAIL_ITEM_ID));
-            return caldeDorMailItem;
+            return ApplicationManager.GetCorrespondingCaldeDorMailItemForId(UserPropertyUtil.GetValue(mailItem, UserPropertyName.MAIL_ITEM_ID));
         }
 
         private void DockPanel_Loaded(object sender, RoutedEventArgs e)
