@@ -139,7 +139,7 @@ namespace OutlookAddIn1
 
         public string ReturnMaxDaysStoreAmount()
         {
-            return rightPanelUserControl1.HomePage.DownLoadAmountTextDate.Text;
+            return rightPanelUserControl1.HomePage.DaysAmountText.Text;
         }
         
        public CaldeDorMailItem GetCaldeDorMailItemInMemory()

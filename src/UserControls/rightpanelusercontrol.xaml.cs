@@ -635,8 +635,8 @@ namespace OutlookAddIn1.UserControls
             HomePage.downloadsIcon.Fill = brush;
             HomePage.FirstVerificationIcon.Fill = brush;
             HomePage.SecondVerificationIcon.Fill = brush;
-            HomePage.Verificatie_Email_Arrow.Fill= brush;
-            HomePage.Verificatie2_Email_Arrow.Fill= brush;
+            HomePage.FirstVerificationArrow.Fill= brush;
+            HomePage.SecondVerificationArrow.Fill= brush;
             HomePage.Password_Revealed_Button.Fill = brush;
             BackArrowIcon.Fill = brush;
             SenderMobilePhoneNumberPage.Language_Arrow.Fill = brush;
@@ -1060,7 +1060,7 @@ namespace OutlookAddIn1.UserControls
             ProgressBarPage.ProgressTextBlock.Text = Text.Sending;
             ProgressBarPage.CancelTransferButton.Content = Text.cancel;
             
-            HomePage.MaxDownloadDateAdjustableInfoCanvas.ToolTip = downloadInfoTooltip;
+            HomePage.MaxDownloadsInfoCanvas.ToolTip = downloadInfoTooltip;
             HomePage.DateAdjustableInfoCanvas.ToolTip = dateInfoTooltip;
             HomePage.FirstVerificationMethodTextBlock.Text = Text.FirstVerificationMethod;
             HomePage.SecondVerificationMethodTextBlock.Text = Text.SecondVerificationMethod;

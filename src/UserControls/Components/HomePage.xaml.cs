@@ -93,8 +93,8 @@ namespace OutlookAddIn1.UserControls.Components
         public HomePage()
         {
             InitializeComponent();
-            Verificatie_Email_Arrow.Data = Geometry.Parse(Constants.ARROW_DOWN);
-            Verificatie2_Email_Arrow.Data = Geometry.Parse(Constants.ARROW_DOWN);
+            FirstVerificationArrow.Data = Geometry.Parse(Constants.ARROW_DOWN);
+            SecondVerificationArrow.Data = Geometry.Parse(Constants.ARROW_DOWN);
         }
 
         /// <summary>
@@ -117,8 +117,8 @@ namespace OutlookAddIn1.UserControls.Components
             downloadSettings.VerificationMethod = VerificationMethod;
             downloadSettings.VerificationMethod2 = VerificationMethod2;
 
-            CloseDropdown(Verification_Border, Verification_DropBox, Verificatie_Email_Arrow);
-            CloseDropdown(TwoFactorVerificationBorder, Verification2_DropBox, Verificatie2_Email_Arrow);
+            CloseDropdown(Verification_Border, Verification_DropBox, FirstVerificationArrow);
+            CloseDropdown(TwoFactorVerificationBorder, Verification2_DropBox, SecondVerificationArrow);
             ClearError(Verification_Border, Verification_ErrorText);
             ClearError(TwoFactorVerificationBorder, TwoFactorVerification_ErrorText);
 
@@ -141,11 +141,11 @@ namespace OutlookAddIn1.UserControls.Components
             lastDownloadAmount = ShowAmount(DownLoadAmountText, MinusCanvas, PlusCanvas,
                 BoundedAmount.ParseOr(downloadSettings.NumberOfTimesToDownload, availability.TimesDownloadable),
                 availability.TimesDownloadable, availability.TimesDownloadableEditable);
-            lastDaysAmount = ShowAmount(DownLoadAmountTextDate, MinusCanvasDate, PlusCanvasDate,
+            lastDaysAmount = ShowAmount(DaysAmountText, MinusCanvasDate, PlusCanvasDate,
                 BoundedAmount.ParseOr(downloadSettings.NumberOfDaysToStore, availability.DaysAvailable),
                 availability.DaysAvailable, availability.DaysAvailableEditable);
             downloadSettings.NumberOfTimesToDownload = DownLoadAmountText.Text;
-            downloadSettings.NumberOfDaysToStore = DownLoadAmountTextDate.Text;
+            downloadSettings.NumberOfDaysToStore = DaysAmountText.Text;
             SetDateAndTime();
 
             ButtonLinkGeneratedPressed = false;
@@ -180,7 +180,7 @@ namespace OutlookAddIn1.UserControls.Components
         public async Task SetInfoButtonTekstAsync()
         {
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
-            MaxDownloadDateAdjustableInfoCanvas.ToolTip = Text.MaxDownloadsInfoText.Replace("AMOUNT", availability.TimesDownloadable.ToString());
+            MaxDownloadsInfoCanvas.ToolTip = Text.MaxDownloadsInfoText.Replace("AMOUNT", availability.TimesDownloadable.ToString());
             DateAdjustableInfoCanvas.ToolTip = Text.MaxDateInfoText.Replace("DATE", DateTime.Now.AddDays(availability.DaysAvailable).ToShortDateString());
 
             await RefreshSharedAccessCodeAvailabilityAsync();
@@ -193,7 +193,7 @@ namespace OutlookAddIn1.UserControls.Components
         /// </summary>
         public void SetDateAndTime()
         {
-            int days = BoundedAmount.ParseOr(DownLoadAmountTextDate.Text, lastDaysAmount);
+            int days = BoundedAmount.ParseOr(DaysAmountText.Text, lastDaysAmount);
             DateTextBlock.Text = DateTime.Now.AddDays(days).ToShortDateString();
         }
 
@@ -243,8 +243,8 @@ namespace OutlookAddIn1.UserControls.Components
         /// </summary>
         private void UpdateVerificationView()
         {
-            Verificatie_Email_tb.Text = GetDisplayName(VerificationMethod);
-            Verificatie2_Email_tb.Text = GetDisplayName(VerificationMethod2);
+            FirstVerificationChoiceText.Text = GetDisplayName(VerificationMethod);
+            SecondVerificationChoiceText.Text = GetDisplayName(VerificationMethod2);
             FirstVerificationIcon.Data = GetIcon(VerificationMethod);
             SecondVerificationIcon.Data = GetIcon(VerificationMethod2);
 
@@ -265,7 +265,7 @@ namespace OutlookAddIn1.UserControls.Components
         private void FillDropdowns()
         {
             VerificationDropdownOptions options = VerificationDropdownResolver.Resolve(
-                (IEnumerable<string>)CaldeDor.AllowedVerifications ?? Enumerable.Empty<string>(),
+                CaldeDor.AllowedVerifications ?? Enumerable.Empty<string>(),
                 VerificationMethod,
                 VerificationMethod2,
                 sharedAccessCodeAvailable,
@@ -364,7 +364,7 @@ namespace OutlookAddIn1.UserControls.Components
 
         private void Verification_Border_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (ToggleDropdown(Verification_Border, Verification_DropBox, Verificatie_Email_Arrow))
+            if (ToggleDropdown(Verification_Border, Verification_DropBox, FirstVerificationArrow))
             {
                 RefreshSharedAccessCodeAvailabilityAsync();
             }
@@ -372,7 +372,7 @@ namespace OutlookAddIn1.UserControls.Components
 
         private void TwoFactorVerificationBorder_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            if (ToggleDropdown(TwoFactorVerificationBorder, Verification2_DropBox, Verificatie2_Email_Arrow))
+            if (ToggleDropdown(TwoFactorVerificationBorder, Verification2_DropBox, SecondVerificationArrow))
             {
                 RefreshSharedAccessCodeAvailabilityAsync();
             }
@@ -411,7 +411,7 @@ namespace OutlookAddIn1.UserControls.Components
         private void FirstVerificationMethod_Pressed(object sender, MouseButtonEventArgs e)
         {
             VerificationMethod = (string)((TextBlock)sender).Tag;
-            CloseDropdown(Verification_Border, Verification_DropBox, Verificatie_Email_Arrow);
+            CloseDropdown(Verification_Border, Verification_DropBox, FirstVerificationArrow);
             ClearError(Verification_Border, Verification_ErrorText);
             VerificationMethodChanged();
         }
@@ -419,7 +419,7 @@ namespace OutlookAddIn1.UserControls.Components
         private void SecondVerificationMethod_Pressed(object sender, MouseButtonEventArgs e)
         {
             VerificationMethod2 = (string)((TextBlock)sender).Tag;
-            CloseDropdown(TwoFactorVerificationBorder, Verification2_DropBox, Verificatie2_Email_Arrow);
+            CloseDropdown(TwoFactorVerificationBorder, Verification2_DropBox, SecondVerificationArrow);
             ClearError(TwoFactorVerificationBorder, TwoFactorVerification_ErrorText);
             VerificationMethodChanged();
         }
@@ -761,8 +761,8 @@ namespace OutlookAddIn1.UserControls.Components
         private void SetDaysAmount(int amount)
         {
             TransferAvailabilitySettingsV1 availability = CaldeDor.DownloadSettings;
-            lastDaysAmount = ShowAmount(DownLoadAmountTextDate, MinusCanvasDate, PlusCanvasDate, amount, availability.DaysAvailable, availability.DaysAvailableEditable);
-            caldeDorMailItem.DownloadSettings.NumberOfDaysToStore = DownLoadAmountTextDate.Text;
+            lastDaysAmount = ShowAmount(DaysAmountText, MinusCanvasDate, PlusCanvasDate, amount, availability.DaysAvailable, availability.DaysAvailableEditable);
+            caldeDorMailItem.DownloadSettings.NumberOfDaysToStore = DaysAmountText.Text;
             SetDateAndTime();
         }
 
@@ -774,11 +774,11 @@ namespace OutlookAddIn1.UserControls.Components
             }
         }
 
-        private void DownLoadAmountTextDate_TextChanged(object sender, TextChangedEventArgs e)
+        private void DaysAmountText_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (caldeDorMailItem != null)
             {
-                SetDaysAmount(BoundedAmount.ParseOr(DownLoadAmountTextDate.Text, lastDaysAmount));
+                SetDaysAmount(BoundedAmount.ParseOr(DaysAmountText.Text, lastDaysAmount));
             }
         }
 

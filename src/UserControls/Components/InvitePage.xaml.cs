@@ -243,9 +243,8 @@ namespace OutlookAddIn1.UserControls.Components
         private void DeleteInviteEmailAddress(object sender, MouseButtonEventArgs e)
         {
             Border border = (Border)((DockPanel)((Canvas)sender).Parent).Parent;
-            StackPanel stacky = (StackPanel)border.Parent;
-            int index = (stacky.Children.IndexOf(border));
-            stacky.Children.RemoveAt(index);
+            StackPanel recipientsPanel = (StackPanel)border.Parent;
+            recipientsPanel.Children.RemoveAt(recipientsPanel.Children.IndexOf(border));
 
             if(InviteRecipientsStackpanel.Children.Count <= 0)
             {

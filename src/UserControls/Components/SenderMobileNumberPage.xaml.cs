@@ -30,7 +30,7 @@ namespace OutlookAddIn1.UserControls.Components
                 SenderNumber_Hinttext.Visibility = Visibility.Visible;
             }
                 
-            if (PhoneTextChanged == true)
+            if (PhoneTextChanged)
             {
                 var validationResult = PhoneNumberValidator.Instance.Validate(SenderNumber_tb.Text);
 
@@ -162,7 +162,7 @@ namespace OutlookAddIn1.UserControls.Components
             else
             {
                 LanguageBorder.BorderBrush = new SolidColorBrush(Constants.BORDER_COLOR_GREY);
-                Language_Arrow.Data = Geometry.Parse(Constants.ARROW_DOWN); ;
+                Language_Arrow.Data = Geometry.Parse(Constants.ARROW_DOWN);
                 Language_DropBox.Visibility = Visibility.Collapsed;
             }
 
@@ -216,7 +216,7 @@ namespace OutlookAddIn1.UserControls.Components
             {
                 ComboBoxStackPanel.Visibility = Visibility.Visible;
                 rightPanelUserControl.LogLevelStackPanel.Visibility = Visibility.Visible;
-                rightPanelUserControl.LogLevelTextBlock.Text = "Loglevel is: " + LogLevelComboBox.SelectedValue?.ToString() + " ";
+                rightPanelUserControl.LogLevelTextBlock.Text = "Loglevel is: " + LogLevelComboBox.SelectedValue + " ";
             }
         }
     }
