@@ -14,7 +14,7 @@ using Xunit;
 
 namespace OutlookAddIn1.Tests
 {
-    /// <summary>Job 1 (add-in start), job 2 (ribbon XML) and the configuration they rest on.</summary>
+    /// <summary>Add-in start, the ribbon XML and the configuration they rest on.</summary>
     [Collection("CaldeDor")]
     public class StartTests
     {
