@@ -257,8 +257,6 @@ namespace OutlookAddIn1
 
                         var scanResult = JsonConvert.DeserializeObject<TypedApiResult<BusinessRulesScanResult>>(body);
 
-                        File.Delete(temporaryCopiedFileLocation);
-
                         if (scanResult?.Value != null && scanResult.Value.MatchFound)
                         {
                             return scanResult;
@@ -269,6 +267,9 @@ namespace OutlookAddIn1
                 catch (Exception ex)
                 {
                     OutlookAddIn1.Utilities.EventLogger.LogError("DLP: Failed to scan attachments: " + ex.Message, "");
+                }
+                finally
+                {
                     if (temporaryCopiedFileLocation != null)
                     {
                         File.Delete(temporaryCopiedFileLocation);
