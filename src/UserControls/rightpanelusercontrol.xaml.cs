@@ -1076,19 +1076,16 @@ namespace OutlookAddIn1.UserControls
 
             DeviceRegistrationPage.DeviceCodeBorderLabel.Text = Text.DeviceCodeBorderLabelText;
             DeviceRegistrationPage.DeviceCodeHintText.Text = Text.DeviceCodeBorderHint;
-            // After the register button was pressed, the confirmation text set by
-            // NavigateToRegisterPage2 is kept.
+            // After the register button was pressed, the confirmation text and button label set by
+            // NavigateToRegisterPage2 are kept.
             if (!CaldeDor.RegisterButtonPressed)
             {
                 DeviceRegistrationPage.RegisterDeviceInfoTextBlock.Text = Text.InfoRegisterDevice;
+                DeviceRegistrationPage.RegisterButton.Content = Text.RegisterDevice;
             }
             DeviceRegistrationPage.DeviceCodeInfoText.Text = Text.DeviceCodeInfo;
 
             InvitePage.InviteEmailHintText.Text = Text.Email;
-            if (!CaldeDor.RegisterButtonPressed)
-            {
-                DeviceRegistrationPage.RegisterButton.Content = Text.RegisterDevice;
-            }
             DeviceRegistrationPage.RegistrationMandatoryText.Text = Text.RegistrationMandatory;
 
             SenderMobilePhoneNumberPage.Language_Floating_Hinttext.Text = Text.Language;
