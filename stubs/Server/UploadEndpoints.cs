@@ -38,15 +38,15 @@ public static class UploadEndpoints
         }
         catch (JsonException)
         {
-            return Refused("The metadata is not valid JSON.");
+            return StandInConfig.Failure("The metadata is not valid JSON.");
         }
 
         string transferId = metadata?.GetValueOrDefault("ids");
-        if (transferId == null || !TransferIdPattern.IsMatch(transferId)) return Refused("Invalid transfer id.");
-        if (StandInStore.IsTransferIdUsed(transferId)) return Refused("The transfer id has already been used.");
+        if (transferId == null || !TransferIdPattern.IsMatch(transferId)) return StandInConfig.Failure("Invalid transfer id.");
+        if (StandInStore.IsTransferIdUsed(transferId)) return StandInConfig.Failure("The transfer id has already been used.");
         if (!int.TryParse(metadata.GetValueOrDefault("nrOfFilesInTransfer"), out int fileCount) || fileCount < 0)
         {
-            return Refused("Invalid number of files.");
+            return StandInConfig.Failure("Invalid number of files.");
         }
 
         string folder = TransferFolder(transferId);
@@ -73,13 +73,13 @@ public static class UploadEndpoints
         string transferId = form["transferId"];
         IFormFile file = form.Files["file"];
 
-        if (transferId == null || !TransferIdPattern.IsMatch(transferId)) return Refused("Invalid transfer id.");
+        if (transferId == null || !TransferIdPattern.IsMatch(transferId)) return StandInConfig.Failure("Invalid transfer id.");
         Dictionary<string, string> metadata = ReadMetadata(transferId);
-        if (metadata == null) return Refused("Unknown transfer.");
-        if (File.Exists(Path.Combine(TransferFolder(transferId), "complete.json"))) return Refused("The transfer is already complete.");
+        if (metadata == null) return StandInConfig.Failure("Unknown transfer.");
+        if (File.Exists(Path.Combine(TransferFolder(transferId), "complete.json"))) return StandInConfig.Failure("The transfer is already complete.");
         int fileCount = int.Parse(metadata["nrOfFilesInTransfer"]);
-        if (!int.TryParse(form["index"], out int index) || index < 0 || index >= fileCount) return Refused("Invalid file index.");
-        if (file == null) return Refused("No file received.");
+        if (!int.TryParse(form["index"], out int index) || index < 0 || index >= fileCount) return StandInConfig.Failure("Invalid file index.");
+        if (file == null) return StandInConfig.Failure("No file received.");
 
         string filesFolder = Path.Combine(TransferFolder(transferId), "files");
         string path = Path.Combine(filesFolder, index.ToString());
@@ -156,10 +156,5 @@ public static class UploadEndpoints
     private static string TransferFolder(string transferId)
     {
         return Path.Combine(StandInStore.DataDir, "uploads", transferId);
-    }
-
-    private static IResult Refused(string message)
-    {
-        return StandInConfig.Failure(message);
     }
 }
